@@ -1,0 +1,12 @@
+namespace Engine
+{
+    /// <summary>
+    /// None is declared last, so the default value is Low.
+    /// </summary>
+    public enum HiLoChoice
+    {
+        Low,
+        Hi,
+        None
+    }
+}

@@ -1,0 +1,7 @@
+namespace Engine
+{
+    public class ResourceGrant : Winning
+    {
+        public ResourceGrant() { }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Engine
+{
+    public enum WildMultiplierType
+    {
+        /// <summary>
+        /// Multiply is member 0 and therefore the default.
+        /// </summary>
+        Multiply,
+        Add,
+        Largest
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PiggyBankDataObject : IModuleDataObject
+{
+    public const string Type = "PiggyBank";
+}

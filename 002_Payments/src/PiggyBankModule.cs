@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Engine;
+
+public class PiggyBankModule : IPackageModule
+{
+    protected float m_creditValue;
+    
+    public PiggyBankModule()
+    {
+        m_creditValue = (float)UserManager.Instance.User.MoneyInThePiggyBank;
+    }
+
+
+    public double GetGrantValue(string resourceName)
+    {
+        return resourceName == "Credits" ? m_creditValue : 0;
+    }
+
+    public void Grant()
+    {
+        var piggyBank = PiggyBankManager.Instance.GetCurrentPiggyBank();
+
+        if (piggyBank != null)
+        {
+            UserManager.Instance.User.CollectMoneyInThePiggyBank(piggyBank.Name);
+        }
+    }
+
+    public Dictionary<string, object> SendStats()
+    {
+        StatsManager.Instance.AppendHeartbeatStatsData("Inflow", "piggybank", m_creditValue);
+        return new Dictionary<string, object>() { {"credits", m_creditValue } };
+    }
+
+    public List<Resource> CalculateResourceGrants()
+    {
+        return new List<Resource>() { new Resource { Name = "Credits", Count = m_creditValue } };
+    }
+}

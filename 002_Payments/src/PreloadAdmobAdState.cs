@@ -1,0 +1,13 @@
+using UnityEngine;
+using Engine;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+
+
+public class PreloadAdmobAdState : PreloadAdState
+{
+    /// <summary>
+    /// Preloads through the shared AdMob listener.
+    /// </summary>
+    public PreloadAdmobAdState(AdPlacement placement, int index) : base(placement, index, AdManager.Instance.AdmobListener) { }
+}

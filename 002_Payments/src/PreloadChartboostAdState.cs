@@ -1,0 +1,14 @@
+using UnityEngine;
+using Engine;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using Parse;
+using UnityEngine.SocialPlatforms;
+
+public class PreloadChartboostAdState : PreloadAdState
+{
+    /// <summary>
+    /// Preloads through the Chartboost listener, which uses the Default location.
+    /// </summary>
+    public PreloadChartboostAdState(AdPlacement placement, int index) : base(placement, index, AdManager.Instance.ChartboostListener) { }
+}
