@@ -7,7 +7,7 @@ namespace Engine
     /// Decides whether a spin is close enough to a scatter win to play the anticipation effect on
     /// later reels.
     /// </summary>
-    public class ScatterAnticipation : Anticipation
+    public class ScatterAnticipation : IndividualLineAnticipation
     {
         public ScatterAnticipation() { }
 

@@ -5,7 +5,7 @@ namespace Engine
     /// <summary>
     /// Anticipation for a set payout, read along one payline from left to right.
     /// </summary>
-    public class SetLineAnticipation : Anticipation
+    public class SetLineAnticipation : IndividualLineAnticipation
     {
         public SetLineAnticipation() { }
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography;
 using Engine.Machine;
 
@@ -370,7 +369,7 @@ namespace Engine
                 {
                     // Get lowest reel count
                     int minReels = config.Layout[0].Count;
-                    for (int i = 0; i < config.Layout.Length; i++)
+                    for (int i = 0; i < config.Layout.Count; i++)
                     {
                         if (config.Layout[i].Count < minReels)
                         {
@@ -397,7 +396,7 @@ namespace Engine
                 {
                     // Get lowest reel count
                     int minReels = config.Layout[0].Count;
-                    for (int i = 0; i < config.Layout.Length; i++)
+                    for (int i = 0; i < config.Layout.Count; i++)
                     {
                         if (config.Layout[i].Count < minReels)
                         {
@@ -580,7 +579,7 @@ namespace Engine
                         //make sure there is not already a buff going for the reel
                         int reelIndex = symbol.x;
                         // Only one lock per reel. A reel already locked keeps its existing buff.
-                        LockedReelBuff buff = user.BuffManager.GetLockedReels(this.Config.Name).FirstOrDefault(r => r.ReelIndex == reelIndex);
+                        LockedReelBuff buff = user.BuffManager.GetLockedReels(this.Config.Name, config.BetResource).FirstOrDefault(r => r.ReelIndex == reelIndex);
 
                         if (buff == null)
                         {
@@ -598,7 +597,7 @@ namespace Engine
 
                 // The last respin is flagged when any buff has exactly one turn left, before the
                 // general decrement further down.
-                foreach (LockedReelBuff buff in user.BuffManager.ActiveBuffs)
+                foreach (LockedReelBuff buff in user.BuffManager.ActiveBuffs.OfType<LockedReelBuff>())
                 {
                     if (buff.TurnsRemaining == 1)
                     {
@@ -684,7 +683,7 @@ namespace Engine
 
                 //Aggregate the number of respins for each reel according to scatters only. 
                 //Have to take into account that the same reel can have multiple symbols
-                LockedReelBuff[] lockedReelBuffs = user.BuffManager.GetLockedReels(this.Config.Name);
+                LockedReelBuff[] lockedReelBuffs = user.BuffManager.GetLockedReels(this.Config.Name, config.BetResource);
 
                 int totalReelsGettingRespins = 0;
                 List<int> buffIndexesForReelsThatAlreadyHadRespins = new List<int>();
@@ -720,7 +719,7 @@ namespace Engine
                 }
 
                 //right here, existing buffs have turns remaining decremented by 1
-                foreach (LockedReelBuff respin in user.BuffManager.ActiveBuffs)
+                foreach (LockedReelBuff respin in user.BuffManager.ActiveBuffs.OfType<LockedReelBuff>())
                 {
                     respin.TurnsRemaining--;
                 }
@@ -732,7 +731,7 @@ namespace Engine
                 {
                     for (int i = 0; i < buffIndexesForReelsThatAlreadyHadRespins.Count; i++)
                     {
-                        foreach (LockedReelBuff reel in user.BuffManager.ActiveBuffs)
+                        foreach (LockedReelBuff reel in user.BuffManager.ActiveBuffs.OfType<LockedReelBuff>())
                         {
                             if (buffIndexesForReelsThatAlreadyHadRespins[i] == reel.ReelIndex)
                             {
@@ -769,7 +768,7 @@ namespace Engine
                 bool lastRespin = false;
                 bool hadLockedReels = false;
 
-                foreach (LockedReelBuff buff in user.BuffManager.ActiveBuffs)
+                foreach (LockedReelBuff buff in user.BuffManager.ActiveBuffs.OfType<LockedReelBuff>())
                 {
                     if (buff.TurnsRemaining == 0)
                     {
@@ -2201,6 +2200,20 @@ namespace Engine
             }
 
             return finalResponse;
+        }
+
+        public Winning[] GetWinningsForStop(List<int> finalPosition)
+        {
+            MachineSymbols visibleSymbols = new MachineSymbols();
+            for (int x = 0; x < config.Layout.Count; x++)
+            {
+                ReelSymbols reel = new ReelSymbols();
+                reel.AddRange(Enumerable.Range(0, config.VisibleSymbolsPerReel).Select(y => config.Layout[x][(finalPosition[x] + y) % config.Layout[x].Count].Symbol));
+                visibleSymbols.Add(reel);
+            }
+
+            // A fresh user, so no buffs change the grid or the pay.
+            return CalculateResultsForLayout(visibleSymbols, new User(), finalPosition).Winnings.ToArray();
         }
 
         public string GetMachineIdentifier()

@@ -22,7 +22,7 @@ namespace Engine
             return numberOfStops;
         }
 
-        public int GetStopsSum(double luckFactor)
+        public int GetStopsSum(double luckFactor = 0)
         {
             // Sum rather than product: reels of 20, 20 and 30 give 70.
             int numberOfStops = 0;

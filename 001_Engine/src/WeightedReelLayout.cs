@@ -8,7 +8,7 @@ namespace Engine
     /// </summary>
     public class WeightedReelLayout : List<WeightedSymbol>
     {
-        public int GetTotalStops(double luckFactor)
+        public int GetTotalStops(double luckFactor = 0)
         {
             // Sum of the luck-adjusted weights. An empty reel gives 0.
             int numberOfStops = 0;

@@ -7,6 +7,10 @@ namespace Engine
         /// </summary>
         Multiply,
         Add,
-        Largest
+        Largest,
+        /// <summary>
+        /// The older StackableMultipliers setting; stacking multipliers adds them.
+        /// </summary>
+        Stack = Add
     }
 }

@@ -1,0 +1,7 @@
+namespace Engine
+{
+    public class BreakingChainsSlotFeatureParams : ISlotFeatureParams
+    {
+        public bool IsEnabled { get; set; }
+    }
+}
