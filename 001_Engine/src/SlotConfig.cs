@@ -477,8 +477,7 @@ namespace Engine
         {
             // "All" builds one payline for every way of picking one visible row on each reel. That
             // is VisibleSymbolsPerReel raised to the power ReelCount lines; for example, 3 rows on
-            // 5 reels gives 243 lines. The lines go into the paylines field, not into
-            // PaylineVariants.
+            // 5 reels gives 243 lines. They become the only payline variant.
             if (PaylineLayout == "All")
             {
                 paylines = new List<Payline>();
@@ -495,6 +494,7 @@ namespace Engine
                 }
 
                 BuildPaylineMask(0, mask, paylines);
+                PaylineVariants.ConfigData.Add(paylines);
             }
 
         }
