@@ -1,0 +1,9 @@
+// Stand-in for the HOTween tween library: how a looping tween repeats.
+namespace Holoville.HOTween
+{
+    public enum LoopType
+    {
+        Restart,
+        Yoyo
+    }
+}

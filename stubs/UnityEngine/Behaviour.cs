@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine: a component that can be enabled and disabled.
+namespace UnityEngine
+{
+    public class Behaviour : Component
+    {
+        internal bool m_enabled = true;
+
+        public bool enabled
+        {
+            get { return m_enabled; }
+            set
+            {
+                if (m_enabled != value)
+                {
+                    m_enabled = value;
+                    Runtime.Refresh(this);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for the Unity engine: an RGBA colour, each channel 0 to 1.
+namespace UnityEngine
+{
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public Color(float r, float g, float b) : this(r, g, b, 1f)
+        {
+        }
+
+        public static Color green
+        {
+            get { return new Color(0f, 1f, 0f, 1f); }
+        }
+
+        public static Color white
+        {
+            get { return new Color(1f, 1f, 1f, 1f); }
+        }
+
+        // Unity's yellow is not pure yellow.
+        public static Color yellow
+        {
+            get { return new Color(1f, 0.92156863f, 0.015686275f, 1f); }
+        }
+    }
+}
