@@ -38,7 +38,10 @@ namespace Engine
 
             for (int i = 0; i < numRolls; i++)
             {
-                results.Add(SingleRoll(retrigger, eliminatedResults));
+                PreFSWheelResult result = SingleRoll(retrigger, eliminatedResults);
+                if (result == null)
+                    break; // No remaining result has weight for this mode; Spin must not sum a null.
+                results.Add(result);
             }
 
             return results;
@@ -75,8 +78,8 @@ namespace Engine
                     return item;
                 }
             }
-            // Reached only when no remaining item has positive weight for this mode, and the null
-            // is then added to the results list.
+            // Reached only when no remaining item has positive weight for this mode; RollForResults
+            // then stops rolling.
             return null;
         }
 
