@@ -276,6 +276,10 @@ namespace Engine
 
                 int sanityCheck = 0;
                 int totalReelWeights = superSymbol.ReelWeights.GetStopsSum();
+                // Without placement weights no try can pick a reel, so the loop below would never end.
+                if (totalReelWeights <= 0)
+                    continue;
+
                 int pickedReel = -999;
                 int pickedRow = -999;
                 // Each try picks a weighted reel and stop; a collision with a super symbol already

@@ -5,7 +5,7 @@ namespace Engine
         /// <summary>
         /// Declaration order fixes the integer values. Generic covers every card type not listed.
         /// </summary>
-        XPromo,         // X-Promo
+        CrossPromo,     // X-Promo
         Sales,          // IAP
         NextLevel,      // Next Level
         RateApp,        // Rate App

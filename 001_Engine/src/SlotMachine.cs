@@ -451,11 +451,6 @@ namespace Engine
                 feature.PostSpinUpdate(spinResult, user);
             }
 
-            foreach (DisplayMechanic display in displayMechanics)
-            {
-                spinResult.DisplayMechanics.Add(display);
-            }
-
             Spin spin = new Spin
             {
                 BetAmount = bet,

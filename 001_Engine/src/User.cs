@@ -7,7 +7,7 @@ namespace Engine
     /// A player's resources, buffs and spin settings. Flags, jackpot pools and jackpot session
     /// counts are kept as resources too, so everything that changes is in Resources.
     /// </summary>
-    public class User
+    public partial class User
     {
         private const string EXP_RESOURCE = "Exp";
         private const string WIN_POINTS_RESOURCE = "WinPoints";

@@ -5,6 +5,8 @@ namespace UnityEngine
     {
         public float volume { get; set; } = 1f;
 
+        public AudioClip clip { get; set; }
+
         // Placeholder clips have no length, so a sound plays until it is paused or stopped.
         public bool isPlaying { get; private set; }
 
