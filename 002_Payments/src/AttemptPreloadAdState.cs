@@ -1,7 +1,5 @@
 using UnityEngine;
 using Engine;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 /// <summary>
 /// This state exists so we can attempt preloading ads to get them ready to show with little or no delay

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Engine;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 /// <summary>
 /// One network in the chain failed; it records the failure and moves on to the next index.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Engine;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
+using Engine;
 
 /// <summary>
 /// One carousel entry from config. Data holds type-specific keys such as ImageURL, MachineName,

@@ -1,9 +1,5 @@
 using UnityEngine;
 using Engine;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
-using Parse;
-using UnityEngine.SocialPlatforms;
 
 public class PreloadChartboostAdState : PreloadAdState
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using Engine;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 /// <summary>
 /// Terminal marker state: an ad in the chain is preloaded.

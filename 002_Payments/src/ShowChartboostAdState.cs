@@ -1,7 +1,5 @@
 using UnityEngine;
 using Engine;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 /// <summary>
 /// Tries the Chartboost interstitial at the Default location for one step of the placement's

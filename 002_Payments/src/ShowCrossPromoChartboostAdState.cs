@@ -1,7 +1,5 @@
 using UnityEngine;
 using Engine;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 
 /// <summary>
 /// Cross-promo Chartboost step that checks, caches and shows at the Pause location.

@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+
+public static class CollectionEx
+{
+	/// <summary>
+	/// Shuffles the list in place (Fisher-Yates) with the engine's random numbers.
+	/// </summary>
+	public static void Shuffle<T>(this List<T> list)
+	{
+		for (int i = list.Count - 1; i > 0; i--)
+		{
+			int j = UnityEngine.Random.Range(0, i + 1);
+			T temp = list[i];
+			list[i] = list[j];
+			list[j] = temp;
+		}
+	}
+
+	/// <summary>
+	/// The index of the first element that matches, or -1.
+	/// </summary>
+	public static int FindIndex<T>(this T[] array, Predicate<T> match)
+	{
+		return Array.FindIndex(array, match);
+	}
+}
