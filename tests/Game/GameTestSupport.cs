@@ -1,0 +1,26 @@
+using Engine;
+using UnityEngine;
+
+namespace Game.Tests.Game
+{
+    /// <summary>
+    /// Starts each game-side test the way the game starts: a fresh stand-in engine, the shipped
+    /// config.txt loaded from disk, and a new user created from its starting values.
+    /// </summary>
+    public static class GameTestSupport
+    {
+        public static User Start()
+        {
+            Runtime.Reset();
+            GameConfig.Instance = null;
+            new RemoteConfig().LoadFromDisk();
+            return UserManager.Instance.LoadOrCreateUser();
+        }
+
+        /// <summary>A UI root with its DialogManager, as the lobby and machine scenes have.</summary>
+        public static UILogic CreateUI()
+        {
+            return new GameObject("UI").AddComponent<UILogic>();
+        }
+    }
+}
