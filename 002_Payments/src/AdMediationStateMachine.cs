@@ -29,7 +29,7 @@ public class AdMediationStateMachine : BaseStateMachine
 
 			if(p != null)
 			{
-				TransitionTo(new ActiveCheckAdState(p, null));
+				TransitionTo(new SaleCheckAdState(p, null));
 				return true;
 			}
 			else

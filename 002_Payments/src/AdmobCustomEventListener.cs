@@ -20,12 +20,23 @@ public class AdmobCustomEventListener : MonoBehaviour
 
     public void Init(ChartboostStatusListener chartboost, AppLovinStatusListener applovin)
     {
+        chartboostListener = chartboost;
+        applovinListener = applovin;
+        chartboostListener.OnClosed += chartboostListener_OnClosed;
+        chartboostListener.OnPreloaded += chartboostListener_OnPreloaded;
+        chartboostListener.OnRewardAdClosed += chartboostListenerr_OnRewardClosed;
+        chartboostListener.OnRewardAdLoaded += chartboostListenerr_OnRewardLoaded;
+        applovinListener.OnClosed += applovinListener_OnClosed;
+        applovinListener.OnPreloaded += applovinListener_OnPreloaded;
+        applovinListener.OnInterHidden += applovinListener_OnRewardClosed;
+        applovinListener.OnRewardAdLoaded += applovinListener_OnRewardLoaded;
     }
 
     void OnApplicationPause(bool pauseStatus)
     {
-        if (pauseStatus)
+        using (var myClass = new AndroidJavaClass(PLUGIN_NAME))
         {
+            myClass.CallStatic(pauseStatus ? "OnPause" : "OnResume");
         }
     }
 
@@ -80,12 +91,36 @@ public class AdmobCustomEventListener : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    /// <summary>
+    /// The bridge asks for an interstitial; an ad already cached is reported back at once, else
+    /// the listener's OnPreloaded reports it.
+    /// </summary>
     public void requestAd(string platform)
     {
+        if ((platform == "chartboost" && ChartboostSDK.Chartboost.hasInterstitial(ChartboostSDK.CBLocation.Default)) || (platform == "applovin" && AppLovin.HasPreloadedInterstitial()))
+        {
+            adCached(platform);
+        }
+        else if (platform == "chartboost")
+        {
+            chartboostListener.Preload();
+        }
+        else if (platform == "applovin")
+        {
+            applovinListener.Preload();
+        }
     }
 
     public void showAd(string platform)
     {
+        if (platform == "chartboost")
+        {
+            ChartboostSDK.Chartboost.showInterstitial(ChartboostSDK.CBLocation.Default);
+        }
+        else if (platform == "applovin")
+        {
+            AppLovin.ShowInterstitial();
+        }
     }
 
     /// <summary>

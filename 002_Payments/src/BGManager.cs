@@ -518,6 +518,8 @@ public class BGManager : MonoBehaviour {
                     RandomSlotMusicIndex = Random.Range(0, AllSlotMusic.Count);
                 }
                 int newIndex = GetSlotMusicIndex();
+                // Start deactivated the spin-tied tracks, so the chosen one comes back on here.
+                AllSlotMusic[newIndex].gameObject.SetActive(true);
                 // Inactive tracks are skipped to avoid playing a disabled AudioSource, so that
                 // spin has no music.
                 if (AllSlotMusic[newIndex].gameObject.activeInHierarchy) {

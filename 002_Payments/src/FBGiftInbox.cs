@@ -60,8 +60,8 @@ public class FBGiftInbox : MonoBehaviour
 			cell.transform.parent = parent;
 			cell.transform.localPosition = new Vector3(0f, -CellSpacing * m_cells.Count, 0f);
 			cell.gameObject.SetActive(true);
-			// A request names no sender here, so the cell shows its generic sender.
-			cell.Populate(request, null);
+			// A sender not among the friends is unknown, and the cell shows its generic sender.
+			cell.Populate(request, friends.Find(f => request.FromId != null && f.Id == request.FromId));
 			m_cells.Add(cell);
 		}
 	}

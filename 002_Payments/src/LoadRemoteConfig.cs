@@ -36,12 +36,12 @@ public class LoadRemoteConfig : IInitStep
 	/// This *can* timeout, but timing out is a valid progression condition
 	/// </summary>
 	private IEnumerator DoRemoteLoad(){
-		// Schedules the timeout on the runner by method name, in seconds, before the web load
-		// starts.
-		unityRunner.Invoke("CancelConfigLoad", timeout);
+		// Starts the timeout on the runner, in seconds, before the web load starts.
+		IEnumerator timeoutRoutine = CancelConfigLoad();
+		unityRunner.StartCoroutine(timeoutRoutine);
 		yield return unityRunner.StartCoroutine(config.LoadFromWeb());
 		// Drop the pending timeout once the web load returns so it cannot fire later.
-		unityRunner.CancelInvoke("CancelConfigLoad");
+		unityRunner.StopCoroutine(timeoutRoutine);
 
 		// The cancel path already loads from disk, so skip it here to avoid loading twice.
 		if (!remoteLoadCanceled && !config.Loaded) {
@@ -51,9 +51,10 @@ public class LoadRemoteConfig : IInitStep
 	}
 
 	/// <summary>
-	/// Cancels the config load.
+	/// Cancels the config load once the timeout has passed.
 	/// </summary>
-	private void CancelConfigLoad(){
+	private IEnumerator CancelConfigLoad(){
+		yield return new WaitForSeconds(timeout);
 		// A load that finished in time is kept.
 		if (!config.Loaded) {
 			remoteLoadCanceled = true;

@@ -131,6 +131,13 @@ public class LobbyLogic : LobbyBaseBehaviour
 		}
 
 		this.PostStart();
+
+		// Filled after the map, since its machine banners look for the map's cards.
+		LobbyCarousel carousel = FindObjectOfType<LobbyCarousel>();
+		if (carousel != null)
+		{
+			carousel.StartCoroutine(carousel.Populate(LobbyCarouselManager.Instance.LobbyCarouselItems));
+		}
 	}
 
 	/// <summary>
@@ -139,12 +146,8 @@ public class LobbyLogic : LobbyBaseBehaviour
 	/// </summary>
 	private void UpdateLobbyMusicVolume()
 	{
-		if (LobbyBGInstance == null)
-		{
-			return;
-		}
-
-		AudioSource lobbyAmbience = LobbyBGInstance.GetComponent<AudioSource>();
+		// A lobby without a background still has its music.
+		AudioSource lobbyAmbience = LobbyBGInstance != null ? LobbyBGInstance.GetComponent<AudioSource>() : null;
 
 		float setting = 1f;
 

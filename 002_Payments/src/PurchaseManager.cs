@@ -61,6 +61,15 @@ public class PurchaseManager
 		}
 	}
 
+	/// <summary>
+	/// Once the config (with its experiments) and the user are loaded: the platform's start work,
+	/// such as consuming purchases left over from an earlier session.
+	/// </summary>
+	public void DoGameStartActions()
+	{
+		m_platform.DoGameStartActions();
+	}
+
 	public PurchaseAttempt Purchase(PurchasePackage package, string source, string detail)
 	{
 		var attempt = new PurchaseAttempt { Package = package, Source = source, Detail = detail };

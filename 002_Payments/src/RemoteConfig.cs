@@ -18,10 +18,12 @@ using UnityEngine;
 //       AdThrottles, Gifts, LobbyCardColors), plus "LobbyCarousel", the list that
 //       LobbyCarouselManager.ParseLobbyCarousel reads.
 //   "Experiments": experiment name to variant.
+//   "Challenges": the list that ChallengeManager.ParseChallenges reads; "CrossPromotion": the
+//       entry that CrossPromotionManager.ParseCrossPromotion reads.
 //   "PlatformConfigs": config type name (AdMobConfig, LifestreetConfig, GooglePaymentConfig,
 //       SweepstakesConfig, ResourceConfig, VIPConfig) to that config's properties.
-//   "Packages", "PackagePages", "PiggyBanks", "SpecialOffers", "Incentives", "Stages": what the
-//       purchase, piggy bank, offer, incentive and stage managers parse.
+//   "Packages", "PackagePages", "PiggyBanks", "SpecialOffers", "Sales", "Incentives", "Stages":
+//       what the purchase, piggy bank, offer, sale, incentive and stage managers parse.
 // Enums are written by name. Sections that a manager parses arrive as Dictionary<string, object>,
 // List<object>, string, double and bool.
 
@@ -143,8 +145,14 @@ public class RemoteConfig
 					PiggyBankManager.Instance.ParsePiggyBanks((List<object>)ToPlain(section));
 				if (root.TryGetProperty("SpecialOffers", out section))
 					SpecialOfferManager.Instance.ParseOffers((List<object>)ToPlain(section));
+				if (root.TryGetProperty("Sales", out section))
+					SaleManager.Instance.ParseSales((List<object>)ToPlain(section));
 				if (root.TryGetProperty("Incentives", out section))
 					IncentiveManager.Instance.ParseIncentives((List<object>)ToPlain(section));
+				if (root.TryGetProperty("Challenges", out section))
+					ChallengeManager.Instance.ParseChallenges((List<object>)ToPlain(section));
+				if (root.TryGetProperty("CrossPromotion", out section))
+					CrossPromotionManager.ParseCrossPromotion((Dictionary<string, object>)ToPlain(section));
 				if (root.TryGetProperty("Stages", out section))
 					StageManager.Instance.ParseStages((List<object>)ToPlain(section));
 			}

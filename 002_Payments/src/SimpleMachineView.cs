@@ -12,13 +12,21 @@ using UnityEngine;
 public class SimpleMachineView : MonoBehaviour
 {
 	public GameLogic Root;
+	public tk2dUIItem SpinButton;
 
 	private readonly List<Action> m_initSubscribers = new List<Action>();
+	private bool m_spinning;
 
 	/// <summary>
 	/// The machine; null until the view has started.
 	/// </summary>
 	public SlotMachine Machine { get; private set; }
+
+	/// <summary>
+	/// The last spin, and where its flush effects spawn (filled by CalculateFlushVFXOperation).
+	/// </summary>
+	public Engine.Spin LastSpin { get; private set; }
+	public List<FlushSpawnDatum> FlushSpawnData { get; private set; }
 
 	/// <summary>
 	/// Where a machine's workbook is: Data/Machines/name.xls beside the game config.
@@ -35,11 +43,79 @@ public class SimpleMachineView : MonoBehaviour
 		{
 			Machine = new SlotMachine(new SlotConfig(workbook));
 		}
+		FlushSpawnData = new List<FlushSpawnDatum>();
+		if (SpinButton != null)
+		{
+			SpinButton.OnClick += Spin;
+		}
+		ShowMachineUI();
 		foreach (Action subscriber in m_initSubscribers)
 		{
 			subscriber();
 		}
 		m_initSubscribers.Clear();
+	}
+
+	// Opens at the default bet with the balance shown, offering the jackpot-qualifying bet when
+	// the default is below it.
+	private void ShowMachineUI()
+	{
+		User user = UserManager.Instance.User;
+		UserManager.Instance.SetBet(UserManager.Instance.GetDefaultBet(Machine.Config));
+		BaseMachineSpecificUI ui = Root.UI.CurrentSlotMachineUI;
+		if (ui == null)
+		{
+			return;
+		}
+		ui.MachineName = Machine.Config.Name;
+		ui.Bet = user.BetAmount;
+		ui.UpdateCredits(user.Credits, false, false);
+		if (SimpleProgressiveBetDialog.ShouldShowBetSelect(Machine.Config))
+		{
+			SimpleProgressiveBetDialog dialog = Root.UI.DialogManager.CreateDialog<SimpleProgressiveBetDialog>("SimpleProgressiveBetDialog");
+			if (dialog != null)
+			{
+				dialog.Init(Machine.Config, ui);
+				Root.UI.DialogManager.Queue(dialog, false);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Spins at the user's bet, shows the new balance, then runs the post-spin operations. Ignored
+	/// until the last spin's operations are over, and when the user can't pay the bet.
+	/// </summary>
+	public void Spin()
+	{
+		User user = UserManager.Instance.User;
+		if (Machine == null || m_spinning)
+		{
+			return;
+		}
+		if (!Machine.CanSpin(user.BetAmount, user))
+		{
+			Debug.Log("Not enough " + Machine.GetBetResourceName() + " to spin at " + user.BetAmount + ".");
+			return;
+		}
+		m_spinning = true;
+		LastSpin = Machine.Spin(user.BetAmount, user, new SpinOptions());
+		BaseMachineSpecificUI ui = Root.UI.CurrentSlotMachineUI;
+		if (ui != null)
+		{
+			ui.UpdateCredits(user.Credits, false, false);
+		}
+		StartCoroutine(RunSpinOperations(user));
+	}
+
+	private IEnumerator RunSpinOperations(User user)
+	{
+		yield return RunOperations(new MachineViewOperation[]
+		{
+			new CalculateFlushVFXOperation(this, LastSpin, FlushSpawnData),
+			new ChallengeOnSpinResultOperation(this, LastSpin, user),
+		});
+		UserManager.Instance.Save(false);
+		m_spinning = false;
 	}
 
 	/// <summary>

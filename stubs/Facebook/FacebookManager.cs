@@ -32,8 +32,13 @@ public class FacebookManager
         callback(Requests);
     }
 
+    // Loading the signed-in user fills in its friends, those who play, when none are cached.
     public void LoadRemoteOrCachedUser(Action<FBUser> callback)
     {
+        if (LocalUser != null && LocalUser.Friends == null)
+        {
+            LocalUser.Friends = new List<FBUser>(AppFriends);
+        }
         callback(LocalUser);
     }
 

@@ -4,13 +4,16 @@ using UnityEngine;
 namespace Game.Tests.Game
 {
     /// <summary>
-    /// Starts each game-side test the way the game starts: a fresh stand-in engine, the shipped
-    /// config.txt loaded from disk, and a new user created from its starting values.
+    /// Starts each game-side test the way the game starts: a fresh stand-in engine, billing that
+    /// answers unpaid with no leftover store purchases, the shipped config.txt loaded from disk,
+    /// and a new user created from its starting values.
     /// </summary>
     public static class GameTestSupport
     {
         public static User Start()
         {
+            IAP.PurchasesSucceed = false;
+            IAP.androidPurchasedItems.Clear();
             Runtime.Reset();
             GameConfig.Instance = null;
             new RemoteConfig().LoadFromDisk();

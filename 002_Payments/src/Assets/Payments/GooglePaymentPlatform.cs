@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 using Assets.Payments;
 using Engine;
 using UnityEngine;
@@ -11,7 +12,7 @@ namespace Assets.Payments
     {
         
         private bool m_pollingStarted = false;
-        private Queue<PurchaseAttempt> RecentAttempts { get; set; }
+        private Queue<PurchaseAttempt> RecentAttempts { get; set; } = new Queue<PurchaseAttempt>();
 
         private bool m_canConsume = false;
         private static  bool didInitConfig = false;
@@ -116,6 +117,7 @@ namespace Assets.Payments
                     else 
                     {    
                         attempt.TriggerError(error);
+                        RecentAttempts = new Queue<PurchaseAttempt>(RecentAttempts.Where(recent => recent != attempt));
                         UnityRunner.Instance.StartCoroutine(RetryInitPackages());
 
                     }

@@ -67,7 +67,7 @@ namespace Assets.Payments
 
                 ShowSuccess(attempt);
             }
-            else
+            else if (!timedOut)
             {
                 ShowError(attempt);
             }

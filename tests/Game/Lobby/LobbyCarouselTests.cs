@@ -1,0 +1,122 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Engine;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Game.Lobby.LobbyTestSupport;
+
+namespace Game.Tests.Game.Lobby
+{
+    public class LobbyCarouselTests
+    {
+        [Fact]
+        public void ParseLobbyCarouselSkipsUnknownTypesAndReadsConditions()
+        {
+            var log = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
+                {
+                    Item("Machine", "MachineBanner", Data(("MachineName", "Cherries")), MinLevel(5)),
+                    Item("Jackpot", "JackpotBanner", Data()),
+                    Item("CrossPromo", "CrossPromoBanner", Data()),
+                });
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            List<LobbyCarouselItem> items = LobbyCarouselManager.Instance.LobbyCarouselItems;
+            Assert.Equal(new[] { CarouselType.Machine, CarouselType.CrossPromo }, items.Select(i => i.CarouselType));
+            Assert.Equal("MachineBanner", items[0].CarouselPrefab);
+            Assert.Equal("Cherries", items[0].Data["MachineName"]);
+            Condition level = Assert.Single(items[0].Conditions);
+            Assert.Equal("Level", level.Key);
+            Assert.Equal(5, level.Min);
+            Assert.Empty(items[1].Conditions);
+            Assert.Contains("Unknown LobbyCarousel type Jackpot", log.ToString());
+        }
+
+        [Fact]
+        public void CarouselBuildsPagesFromItemsWhoseConditionsHold()
+        {
+            OpenLobby();
+            string image = ImageUrl();
+            LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
+            {
+                Item("Machine", "MachineBanner", Data(("ImageURL", image), ("MachineName", "Cherries"), ("FriendlyName", "Cherry Charm"))),
+                Item("Machine", "MachineBanner", Data(("ImageURL", image), ("MachineName", "Treasure"), ("FriendlyName", "Treasure Cove"))),
+                Item("Purchase", "PurchaseBanner", Data(("ImageURL", image), ("PackageName", "credits_499"))),
+                Item("Sales", "SaleBanner", Data(("ImageURL", image))),
+                Item("Challenges", "ChallengeBanner", Data(("ImageURL", image))),
+                Item("CrossPromo", "CrossPromoBanner", Data()),
+                Item("RateApp", "RateAppBanner", Data(("ImageURL", "https://assets.example/rate.png"))),
+                Item("NextLevel", "NextLevelBanner", Data(("ImageURL", image)), MinLevel(5)),
+                Item("Generic", "NextLevelBanner", Data()),
+            });
+            ReloadLobby();
+
+            var expected = new List<string> { "ChallengeBanner", "CrossPromoBanner", "MachineBanner", "PurchaseBanner", "RateAppBanner" };
+            if (SaleManager.Instance.ActiveSale != null)
+            {
+                expected.Add("SaleBanner");
+            }
+            Transform pages = Runtime.Find("Pages").transform;
+            Assert.Equal(expected.Select(n => n + "(Clone)").OrderBy(n => n),
+                Enumerable.Range(0, pages.childCount).Select(i => pages.GetChild(i).name).OrderBy(n => n));
+            Assert.Equal("Cherries", UnityEngine.Object.FindObjectOfType<MachineCarouselLogic>().machineName);
+            Assert.Equal("credits_499", UnityEngine.Object.FindObjectOfType<PurchaseCarouselLogic>().PurchasePackage.Name);
+            Assert.Contains("Image  \"sprite: Image\"", Shown("Image"));
+        }
+
+        [Fact]
+        public void CarouselPagesAdvanceByThemselvesAndLoop()
+        {
+            OpenLobby();
+            string image = ImageUrl();
+            LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
+            {
+                Item("Challenges", "ChallengeBanner", Data(("ImageURL", image))),
+                Item("RateApp", "RateAppBanner", Data(("ImageURL", image))),
+            });
+            ReloadLobby();
+            // The pages are shuffled: the one at 0 shows first, the other waits one page on.
+            GameObject[] banners = { Runtime.Find("ChallengeBanner(Clone)"), Runtime.Find("RateAppBanner(Clone)") };
+            GameObject shown = banners.Single(b => b.transform.localPosition.x == 0f);
+            GameObject next = banners.Single(b => b != shown);
+            Assert.Equal(18f, next.transform.localPosition.x);
+            Assert.False(next.GetComponent<BoxCollider>().enabled);
+
+            Runtime.RunFor(12.5f);
+            Assert.Equal(0f, Runtime.Find("Pages").transform.localPosition.x);
+            Assert.Equal(0f, next.transform.localPosition.x);
+            Assert.Equal(18f, shown.transform.localPosition.x);
+            Assert.True(next.GetComponent<BoxCollider>().enabled);
+        }
+
+        private static Dictionary<string, object> Item(string type, string prefab, Dictionary<string, object> data, params object[] conditions)
+        {
+            var item = new Dictionary<string, object> { { "Type", type }, { "Prefab", prefab }, { "Data", data } };
+            if (conditions.Length > 0)
+            {
+                item["Conditions"] = conditions.ToList();
+            }
+            return item;
+        }
+
+        private static Dictionary<string, object> Data(params (string Key, object Value)[] entries)
+        {
+            return entries.ToDictionary(e => e.Key, e => e.Value);
+        }
+
+        private static Dictionary<string, object> MinLevel(double level)
+        {
+            return new Dictionary<string, object> { { "Key", "Level" }, { "Min", level } };
+        }
+    }
+}
