@@ -144,7 +144,9 @@ public static class Program
         Prefab<VIPMemberDialog>("VIPMemberDialog", "VIPMemberDialog", "TierName", "DailyBonus", "CreditPurchases", "NewTierBadge", "CloseButton");
         Prefab<NetworkIssuesDialog>("NetworkIssuesDialog", "NetworkIssuesDialog", "CloseButton");
         Prefab<ChallengeDialog>("ChallengeDialog", "ChallengeDialog", "TitleText", "BodyText", "CloseButton");
-        Prefab<SimpleProgressiveBetDialog>("SimpleProgressiveBetDialog", "SimpleProgressiveBetDialog", "QualifyingBtn", "NonQualifyingBtn", "GrandJackpotText");
+        SimpleProgressiveBetDialog betDialog = Prefab<SimpleProgressiveBetDialog>("SimpleProgressiveBetDialog", "SimpleProgressiveBetDialog", "QualifyingBtn", "NonQualifyingBtn", "GrandJackpotText");
+        Add<tk2dTextMesh>("BetText", betDialog.QualifyingBtn);
+        Add<tk2dTextMesh>("BetText", betDialog.NonQualifyingBtn);
         PurchaseExecutor executor = Prefab<PurchaseExecutor>("PurchaseExecutor", "PurchaseExecutor", "MessageDialog", "CelebrationDialog");
         Bind(executor.MessageDialog, "Message", "CloseButton");
         Bind(executor.CelebrationDialog, "CreditsText", "VIPPointsText", "CloseButton");
