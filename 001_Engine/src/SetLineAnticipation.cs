@@ -32,15 +32,7 @@ namespace Engine
                     pos.Add(i);
                 }
                 // mask check
-                bool symbolIsAnticipating = false;
-                foreach (var symbol in Symbols)
-                {
-                    if (symbol == line[i].Symbol || line[i].Symbol.IsWild())
-                    {
-                        symbolIsAnticipating = true;
-                        break;
-                    }
-                }
+                bool symbolIsAnticipating = Matches(line, i);
                 if (symbolIsAnticipating)
                 {
                     // A masked cell keeps the run going but is not counted.
@@ -68,6 +60,21 @@ namespace Engine
             {
                 anticipatingSymbols = trimAnticipationSymbols(anticipatingSymbols);
                 return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// A cell counts when it is one of Symbols or a wild.
+        /// </summary>
+        protected virtual bool Matches(PaylineSymbols line, int i)
+        {
+            foreach (var symbol in Symbols)
+            {
+                if (symbol == line[i].Symbol || line[i].Symbol.IsWild())
+                {
+                    return true;
+                }
             }
             return false;
         }

@@ -28,15 +28,7 @@ namespace Engine
                 // only generate hype if its valid for the type of reel otherwise there will be messed up reel count.
                 enableHype = SymbolValidInReel(config, i, this);
                 int start = symbolCount;
-                // Each matching entry of Symbols adds one, so a combinable wild adds Symbols.Count
-                // at once.
-                for (int j = 0; j < Symbols.Count; j++)
-                {
-                    if (Symbols[j].Name == line[i].Symbol.Name || (line[i].Symbol.IsWild() && IsWildCombinable))
-                    {
-                        symbolCount++;
-                    }
-                }
+                symbolCount += Hits(line, i);
                 if (symbolCount >= NumSymbolsLandedBeforeHypeWinStarts && !(i < NumSymbolsLandedBeforeHypeWinStarts))
                 {
                     reelHypes[i] = enableHype;
@@ -64,6 +56,22 @@ namespace Engine
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// Each matching entry of Symbols adds one, so a combinable wild adds Symbols.Count at once.
+        /// </summary>
+        protected virtual int Hits(PaylineSymbols line, int i)
+        {
+            int hits = 0;
+            for (int j = 0; j < Symbols.Count; j++)
+            {
+                if (Symbols[j].Name == line[i].Symbol.Name || (line[i].Symbol.IsWild() && IsWildCombinable))
+                {
+                    hits++;
+                }
+            }
+            return hits;
         }
     }
 }
