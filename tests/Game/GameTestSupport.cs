@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Engine;
 using UnityEngine;
 
@@ -24,6 +26,23 @@ namespace Game.Tests.Game
         public static UILogic CreateUI()
         {
             return new GameObject("UI").AddComponent<UILogic>();
+        }
+
+        /// <summary>What the game wrote to its log while the action ran.</summary>
+        public static string Logged(Action action)
+        {
+            TextWriter console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(log);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return log.ToString();
         }
     }
 }

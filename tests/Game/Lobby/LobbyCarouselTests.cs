@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Engine;
 using UnityEngine;
@@ -14,22 +13,12 @@ namespace Game.Tests.Game.Lobby
         [Fact]
         public void ParseLobbyCarouselSkipsUnknownTypesAndReadsConditions()
         {
-            var log = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(log);
-            try
+            string log = GameTestSupport.Logged(() => LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
             {
-                LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
-                {
-                    Item("Machine", "MachineBanner", Data(("MachineName", "Cherries")), MinLevel(5)),
-                    Item("Jackpot", "JackpotBanner", Data()),
-                    Item("CrossPromo", "CrossPromoBanner", Data()),
-                });
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+                Item("Machine", "MachineBanner", Data(("MachineName", "Cherries")), MinLevel(5)),
+                Item("Jackpot", "JackpotBanner", Data()),
+                Item("CrossPromo", "CrossPromoBanner", Data()),
+            }));
 
             List<LobbyCarouselItem> items = LobbyCarouselManager.Instance.LobbyCarouselItems;
             Assert.Equal(new[] { CarouselType.Machine, CarouselType.CrossPromo }, items.Select(i => i.CarouselType));
@@ -39,7 +28,7 @@ namespace Game.Tests.Game.Lobby
             Assert.Equal("Level", level.Key);
             Assert.Equal(5, level.Min);
             Assert.Empty(items[1].Conditions);
-            Assert.Contains("Unknown LobbyCarousel type Jackpot", log.ToString());
+            Assert.Contains("Unknown LobbyCarousel type Jackpot", log);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Game.GameTestSupport;
 using static Game.Tests.Game.Machine.MachineScreen;
 
 namespace Game.Tests.Game.Machine

@@ -3,6 +3,7 @@ using System.Linq;
 using Engine;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Game.GameTestSupport;
 using static Game.Tests.Game.Machine.MachineScreen;
 using static Game.Tests.Workbook;
 

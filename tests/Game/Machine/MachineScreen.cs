@@ -86,22 +86,5 @@ namespace Game.Tests.Game.Machine
             Runtime.Find(name).GetComponent<tk2dUIItem>().SimulateClick();
             Runtime.RunFrames(1);
         }
-
-        /// <summary>What the action wrote to the log.</summary>
-        public static string Logged(Action action)
-        {
-            TextWriter console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString();
-        }
     }
 }

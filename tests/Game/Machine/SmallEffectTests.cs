@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Game.GameTestSupport;
 using static Game.Tests.Game.Machine.MachineScreen;
 
 namespace Game.Tests.Game.Machine

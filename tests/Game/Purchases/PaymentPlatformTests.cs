@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.Payments;
 using Engine;
 using Xunit;
+using static Game.Tests.Game.GameTestSupport;
 using static Game.Tests.Game.Purchases.PurchaseTestSupport;
 
 namespace Game.Tests.Game.Purchases
@@ -13,7 +14,7 @@ namespace Game.Tests.Game.Purchases
         public void GoogleInitRetriesWithTheStorePackagesWhenNoProductsComeBack()
         {
             Begin();
-            string log = Log(() => new GooglePaymentPlatform().InitPackages(new string[0]));
+            string log = Logged(() => new GooglePaymentPlatform().InitPackages(new string[0]));
             int retry = log.IndexOf("Received null / empty IAP back from requestProductData; retrying...");
             Assert.True(retry >= 0);
             Assert.Contains("Initializing packages: [slots.credits.199, slots.credits.499,", log.Substring(retry));
@@ -52,7 +53,7 @@ namespace Game.Tests.Game.Purchases
 
             // The game starts again: the boot loads the config and the saved user, then the store consumes what it still holds.
             StatsManager.LoggedEvent[] purchases = null;
-            string log = Log(() => purchases = Events("purchase", () =>
+            string log = Logged(() => purchases = Events("purchase", () =>
             {
                 new UnityEngine.GameObject("Boot").AddComponent<Boot>();
                 UnityEngine.Runtime.RunFrames(5);

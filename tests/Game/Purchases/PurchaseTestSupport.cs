@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Assets.Payments;
@@ -59,23 +58,6 @@ namespace Game.Tests.Game.Purchases
             int before = StatsManager.Instance.Events.Count;
             action();
             return StatsManager.Instance.Events.Skip(before).Where(e => e.Name == name).ToArray();
-        }
-
-        // What the game wrote to its log while the action ran.
-        public static string Log(Action action)
-        {
-            TextWriter console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString();
         }
 
         // Gives each public UI field of the component a child named after it (arrays get three,

@@ -5,6 +5,7 @@ using Assets.Payments;
 using Engine;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Game.GameTestSupport;
 using static Game.Tests.Game.Purchases.PurchaseTestSupport;
 
 namespace Game.Tests.Game.Purchases
@@ -72,7 +73,7 @@ namespace Game.Tests.Game.Purchases
         public void AnOfferForAnUnknownPackageIsLogged()
         {
             Begin();
-            string log = Log(() => UnityRunner.Instance.StartCoroutine(SpecialDealDialog.LoadSpecialDealDialog(Deal(package: "no_such_package"), null, false)));
+            string log = Logged(() => UnityRunner.Instance.StartCoroutine(SpecialDealDialog.LoadSpecialDealDialog(Deal(package: "no_such_package"), null, false)));
             Assert.Contains("Invalid package set in Special Offer: no_such_package", log);
         }
 
