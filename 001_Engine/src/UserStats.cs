@@ -41,13 +41,16 @@ namespace Engine
             Add(Outflows, resource, source, amount);
         }
 
-        private static void Add(Dictionary<string, Dictionary<string, double>> flows, string resource, string source, double amount)
+        /// <summary>
+        /// Adds amount to the running total of flows[key][source].
+        /// </summary>
+        public static void Add(Dictionary<string, Dictionary<string, double>> flows, string key, string source, double amount)
         {
             Dictionary<string, double> sources;
-            if (!flows.TryGetValue(resource, out sources))
+            if (!flows.TryGetValue(key, out sources))
             {
                 sources = new Dictionary<string, double>();
-                flows[resource] = sources;
+                flows[key] = sources;
             }
             double total;
             sources.TryGetValue(source, out total);

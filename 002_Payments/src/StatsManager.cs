@@ -78,15 +78,7 @@ public class StatsManager
 
 	public void AppendHeartbeatStatsData(string category, string source, double amount)
 	{
-		Dictionary<string, double> sources;
-		if (!HeartbeatData.TryGetValue(category, out sources))
-		{
-			sources = new Dictionary<string, double>();
-			HeartbeatData[category] = sources;
-		}
-		double total;
-		sources.TryGetValue(source, out total);
-		sources[source] = total + amount;
+		Engine.UserStats.Add(HeartbeatData, category, source, amount);
 	}
 
 	public void TrackPurchaseVerification(string sku, double credits, int priceCents, double vipPoints, PurchaseVerificationResult result, PurchaseAttempt attempt)
