@@ -115,6 +115,7 @@ public static class Program
         SimpleMachineView view = root.gameObject.AddComponent<SimpleMachineView>();
         view.Root = root;
         BaseMachineSpecificUI machineUI = Bind(Add<BaseMachineSpecificUI>("MachineUI"), "CreditsText", "BetText", "ChallengeText", "ProgressivePanel", "ProgressiveText", "Toaster", "ToasterText");
+        machineUI.ToasterText.transform.parent = machineUI.Toaster.transform;
         machineUI.Toaster.SetActive(false);
         view.SpinButton = Add<tk2dUIItem>("SpinButton", machineUI);
     }
@@ -140,7 +141,15 @@ public static class Program
         }
 
         Prefab<MenuDialog>("MenuDialog", "MenuDialog", "MusicButton", "SoundButton", "CloseButton", "MusicText", "SoundText");
-        Prefab<PurchaseDialog>("PurchaseDialog", "PurchaseDialog", "CloseButton");
+        Prefab<PurchaseDialog>("PurchaseDialog", "PurchaseDialog", "CloseButton", "BuyButtons", "CreditAmount", "Price");
+        SaleDialog saleDialog = Prefab<SaleDialog>("SaleDialog", "SaleDialog", "scaleRoot", "PercentageDiscount", "EndsInText", "SaleTimer", "CloseButton", "SaleText",
+            "PurchaseButtons", "CreditAmount", "WasCost", "VIPPointText");
+        foreach (tk2dUIItem button in saleDialog.PurchaseButtons)
+        {
+            Bind(button.gameObject.AddComponent<GenericButton>(), "Label");
+        }
+        Prefab<SpecialOfferDialog>("SpecialOfferDialog", "SpecialOfferDialog", "scaleRoot", "PercentageDiscount", "PercentageDiscountShadow", "CloseButton", "PurchaseButton",
+            "CreditAmount", "WasDollarCost", "WasCentCost", "NowDollarCost", "NowCentCost");
         Prefab<VIPMemberDialog>("VIPMemberDialog", "VIPMemberDialog", "TierName", "DailyBonus", "CreditPurchases", "NewTierBadge", "CloseButton");
         Prefab<NetworkIssuesDialog>("NetworkIssuesDialog", "NetworkIssuesDialog", "CloseButton");
         Prefab<ChallengeDialog>("ChallengeDialog", "ChallengeDialog", "TitleText", "BodyText", "CloseButton");
@@ -194,21 +203,36 @@ public static class Program
         return banner.GetComponent<T>() ?? banner.AddComponent<T>();
     }
 
-    // Gives each named field of the owner a child object of its own name holding the field's type.
+    // Gives each named field of the owner a child object of its own name holding the field's type;
+    // an array field gets three, numbered.
     private static T Bind<T>(T owner, params string[] fields) where T : Component
     {
         foreach (string name in fields)
         {
             FieldInfo field = owner.GetType().GetField(name);
-            var child = new GameObject(name);
-            child.transform.parent = owner.transform;
-            object value = child;
-            if (field.FieldType != typeof(GameObject))
+            if (!field.FieldType.IsArray)
             {
-                value = typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(field.FieldType).Invoke(child, null);
+                field.SetValue(owner, Child(owner, name, field.FieldType));
+                continue;
             }
-            field.SetValue(owner, value);
+            Array children = Array.CreateInstance(field.FieldType.GetElementType(), 3);
+            for (int i = 0; i < children.Length; i++)
+            {
+                children.SetValue(Child(owner, name + i, field.FieldType.GetElementType()), i);
+            }
+            field.SetValue(owner, children);
         }
         return owner;
+    }
+
+    private static object Child(Component owner, string name, Type type)
+    {
+        var child = new GameObject(name);
+        child.transform.parent = owner.transform;
+        if (type == typeof(GameObject) || type == typeof(Transform))
+        {
+            return type == typeof(GameObject) ? child : child.transform;
+        }
+        return typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type).Invoke(child, null);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: a web request. It reads file:// addresses; any other address
-// fails at once, since there is no network.
+// Stand-in for the Unity engine: a web request. It reads file:// addresses, a relative path from the
+// game's folder; any other address fails at once, since there is no network.
 using System;
 using System.IO;
 using System.Text;
@@ -24,7 +24,7 @@ namespace UnityEngine
             }
             try
             {
-                m_bytes = File.ReadAllBytes(Uri.UnescapeDataString(url.Substring(scheme.Length)));
+                m_bytes = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, Uri.UnescapeDataString(url.Substring(scheme.Length))));
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {

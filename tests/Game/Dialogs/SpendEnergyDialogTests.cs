@@ -18,8 +18,8 @@ namespace Game.Tests.Game.Dialogs
             prefab.BuyButton = Child<tk2dUIItem>(prefab, "Buy");
             prefab.ButtonText = Text(prefab.BuyButton, "BuyText");
             prefab.CloseButton = Child<tk2dUIItem>(prefab, "Close");
-            PurchaseDialog page = Register<PurchaseDialog>("PurchaseDialog");
-            (page.BuyButtons, page.CreditAmount, page.Price) = (new tk2dUIItem[0], new tk2dTextMesh[0], new tk2dTextMesh[0]);
+            // The purchase page as the host builds it.
+            Program.RegisterScenesAndPrefabs();
             return Open<SpendEnergyDialog>(GameTestSupport.CreateUI(), "SpendEnergyDialog",
                 d => d.Init(30, "unlockMachine", "Unlock?", "Spend 30 Energy to unlock.", "You need {0} Energy.", () => m_unlocked++, null));
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Engine;
 using UnityEngine;
@@ -38,7 +39,7 @@ namespace Game.Tests.Game.Lobby
             string image = ImageUrl();
             LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
             {
-                Item("Machine", "MachineBanner", Data(("ImageURL", image), ("MachineName", "Cherries"), ("FriendlyName", "Cherry Charm"))),
+                Item("Machine", "MachineBanner", Data(("ImageURL", image), ("MachineName", "Diamonds"), ("FriendlyName", "Diamond Rush"))),
                 Item("Machine", "MachineBanner", Data(("ImageURL", image), ("MachineName", "Treasure"), ("FriendlyName", "Treasure Cove"))),
                 Item("Purchase", "PurchaseBanner", Data(("ImageURL", image), ("PackageName", "credits_499"))),
                 Item("Sales", "SaleBanner", Data(("ImageURL", image))),
@@ -58,7 +59,7 @@ namespace Game.Tests.Game.Lobby
             Transform pages = Runtime.Find("Pages").transform;
             Assert.Equal(expected.Select(n => n + "(Clone)").OrderBy(n => n),
                 Enumerable.Range(0, pages.childCount).Select(i => pages.GetChild(i).name).OrderBy(n => n));
-            Assert.Equal("Cherries", UnityEngine.Object.FindObjectOfType<MachineCarouselLogic>().machineName);
+            Assert.Equal("Diamonds", UnityEngine.Object.FindObjectOfType<MachineCarouselLogic>().machineName);
             Assert.Equal("credits_499", UnityEngine.Object.FindObjectOfType<PurchaseCarouselLogic>().PurchasePackage.Name);
             Assert.Contains("Image  \"sprite: Image\"", Shown("Image"));
         }
@@ -86,6 +87,46 @@ namespace Game.Tests.Game.Lobby
             Assert.Equal(0f, next.transform.localPosition.x);
             Assert.Equal(18f, shown.transform.localPosition.x);
             Assert.True(next.GetComponent<BoxCollider>().enabled);
+        }
+
+        [Fact]
+        public void TheShippedCarouselShowsItsBannersAndTheSaleRunsForYears()
+        {
+            // Started from another folder, as `dotnet run --project host` is.
+            string folder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(Path.GetTempPath());
+            try
+            {
+                OpenLobby();
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(folder);
+            }
+            Transform pages = Runtime.Find("Pages").transform;
+            Assert.Equal(new[] { "ChallengeBanner", "CrossPromoBanner", "MachineBanner", "NextLevelBanner", "PurchaseBanner", "RateAppBanner", "SaleBanner" },
+                Enumerable.Range(0, pages.childCount).Select(i => pages.GetChild(i).name.Replace("(Clone)", "")).OrderBy(n => n));
+            Assert.Equal(7, Shown("Image").Count(l => l == "Image  \"sprite: Image\""));
+            Assert.True(SaleManager.Instance.ActiveSale.End > DateTime.UtcNow.AddYears(5));
+        }
+
+        [Fact]
+        public void TheSaleBannerOpensTheSaleAndThePurchaseBannerAnswersUnpaidThenOffersTheComeBackOffer()
+        {
+            OpenLobby();
+            Click("SaleBanner(Clone)", true);
+            SaleDialog sale = UnityEngine.Object.FindObjectOfType<SaleDialog>();
+            Assert.Equal("25%", sale.PercentageDiscount.text);
+            Assert.Equal(new[] { "30,000", "80,000", "200,000" }, sale.CreditAmount.Select(t => t.text));
+            Assert.Equal(new[] { "$1.49", "$3.74", "$7.49" }, sale.PurchaseButtons.Select(b => b.GetComponent<GenericButton>().Label.text));
+            sale.CloseButton.SimulateClick();
+
+            Click("PurchaseBanner(Clone)", true);
+            Assert.Equal(new[] { "Message  \"The purchase of slots.credits.499 could not be completed.\"" }, Shown("Message"));
+            Assert.Equal(100000, UserManager.Instance.User.Credits);
+            Click("CloseButton");
+            SpecialOfferDialog offer = UnityEngine.Object.FindObjectOfType<SpecialOfferDialog>();
+            Assert.Equal(("70", "150,000", "$2"), (offer.PercentageDiscount.text, offer.CreditAmount.text, offer.NowDollarCost.text));
         }
 
         private static Dictionary<string, object> Item(string type, string prefab, Dictionary<string, object> data, params object[] conditions)

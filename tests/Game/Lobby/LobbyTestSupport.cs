@@ -31,9 +31,15 @@ namespace Game.Tests.Game.Lobby
             return UnityEngine.Object.FindObjectOfType<LobbyLogic>();
         }
 
-        public static void Click(string name)
+        // showing: as when a carousel page has turned to the banner, which takes clicks only then.
+        public static void Click(string name, bool showing = false)
         {
-            Runtime.Find(name).GetComponent<tk2dUIItem>().SimulateClick();
+            GameObject target = Runtime.Find(name);
+            if (showing)
+            {
+                target.GetComponent<BoxCollider>().enabled = true;
+            }
+            target.GetComponent<tk2dUIItem>().SimulateClick();
             Runtime.RunFrames(2);
         }
 

@@ -117,13 +117,7 @@ namespace Game.Tests.Game.Lobby
             Assert.Single(Shown("NetworkIssuesDialog(Clone)"));
             Assert.Same(lobby, Object.FindObjectOfType<LobbyLogic>());
 
-            Assert.False(lobby.CrossPromoSprite.gameObject.activeSelf);
-            CrossPromotionManager.ParseCrossPromotion(new System.Collections.Generic.Dictionary<string, object>
-            {
-                { "Key", "Promo" }, { "Url", "https://promo.example" },
-                { "Placements", new System.Collections.Generic.Dictionary<string, object> { { "LobbyDialog", ImageUrl() } } },
-            });
-            lobby = ReloadLobby();
+            // The shipped placeholder image of the config's cross-promotion.
             Assert.Equal(new[] { "CrossPromoSprite  \"[button]\"  \"sprite: Image\"" }, Shown("CrossPromoSprite"));
         }
 
@@ -141,6 +135,20 @@ namespace Game.Tests.Game.Lobby
             Assert.Equal("Cherries", SlotLoader.LatestMachine);
             Assert.Equal("Cherries", Object.FindObjectOfType<GameLogic>().GetMachineName());
             Assert.Equal("Cherries", Object.FindObjectOfType<SimpleMachineView>().Machine.Config.Name);
+        }
+
+        [Fact]
+        public void TheJackpotToasterHidesWithItsText()
+        {
+            LobbyLogic lobby = OpenLobby(user => user.GetResource("Exp").Count = 10000);
+            lobby.Cards.Single(c => c.MachineName == "Fortune").PlayButton.SimulateClick();
+            Runtime.RunFrames(2);
+            Click("NonQualifyingBtn");
+            Assert.Equal(new[] { "ToasterText  \"BET 500 TO QUALIFY FOR THE JACKPOT\"" }, Shown("ToasterText"));
+
+            Runtime.RunFor(3.1f);
+            Assert.Empty(Shown("Toaster"));
+            Assert.Empty(Shown("ToasterText"));
         }
     }
 }
