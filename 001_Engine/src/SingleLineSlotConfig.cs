@@ -611,6 +611,7 @@ namespace Engine
 
         /// <summary>
         /// Reel tab: each column is one reel strip, and each row adds one strip position, top down.
+        /// The tab has no weight column, so every position weighs 1.
         /// </summary>
         void PopulateReelConfig(IExcelDataReader excelReader, int variant)
         {
@@ -676,7 +677,7 @@ namespace Engine
                     // An unknown name throws, quoting the full cell text.
                     var s = SymbolVariants.Current.FirstOrDefault(sy => sy.Name == name);
                     if (s != null)
-                        wml[reel].Add(new WeightedSymbol { Symbol = s, SubPiecePosition = shiftWeight, TotalPieces = totalShift, ShiftType = optionalShiftType });
+                        wml[reel].Add(new WeightedSymbol { Symbol = s, BaseWeight = 1, LuckyWeight = 1, SubPiecePosition = shiftWeight, TotalPieces = totalShift, ShiftType = optionalShiftType });
                     else
                         throw new Exception("Couldnt find symbol " + line[reel] + " defined in Reel tab");
                 }

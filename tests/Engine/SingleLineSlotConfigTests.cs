@@ -35,8 +35,8 @@ namespace Game.Tests.Engine
             Assert.Equal(2, payout.WildChances[0].Multiplier);
             Assert.Equal("B", Assert.Single(config.LossConfigs).Payout.Symbol.Name);
 
-            // Single-line reels carry no weights and the config reads no Managed sheet: the machine
-            // is spun from managed results with weights given here. Stops 1,1,1 put A in the middle.
+            // The config reads no Managed sheet: the machine is spun from managed results with
+            // weights given here. Stops 1,1,1 put A in the middle.
             config.SpinResultWeights = new List<SpinResultWeights> { new SpinResultWeights { Type = ResultType.StandardWin, NeutralWeight = 1 } };
             var results = new MachineResultCollection();
             foreach (ResultType type in Enum.GetValues(typeof(ResultType)))
@@ -45,6 +45,23 @@ namespace Game.Tests.Engine
             }
             User user = RichUser();
             Spin spin = new SlotMachine(config, results).Spin(10, user, new SpinOptions { ManagedMode = true, IgnoreManagedBands = true });
+
+            Assert.Equal("A", Assert.Single(spin.Result.Winnings).Payout.Symbol.Name);
+            Assert.Equal(1000 - 10 + 40, user.GetResource("Credits").Count);
+        }
+
+        [Fact]
+        public void APlainSpinWeighsEachReelStopOnePaysFromThePayoutsAndTakesTheBet()
+        {
+            // Each reel takes one roll, and with stops of weight 1 it stops at the roll modulo 2: a
+            // seed whose three rolls are odd stops every reel at 1, putting A on the line.
+            ulong seed = Enumerable.Range(1, 100).Select(s => (ulong)s).First(s =>
+            {
+                var rolls = new LCG(s);
+                return Enumerable.Range(0, 3).All(i => rolls.NextInt() % 2 == 1);
+            });
+            User user = RichUser();
+            Spin spin = new SlotMachine(new SingleLineSlotConfig(Book().ToStream())).Spin(10, user, new SpinOptions { PRNG = new LCG(seed) });
 
             Assert.Equal("A", Assert.Single(spin.Result.Winnings).Payout.Symbol.Name);
             Assert.Equal(1000 - 10 + 40, user.GetResource("Credits").Count);
