@@ -27,7 +27,16 @@ namespace Engine
         /// </summary>
         public List<Resource> AllWinnings()
         {
-            return Result.Winnings.Select(w => w.Payout.GetScaledPayout(BetAmount, User, w.Multiplier, SpinOptions)).ToList();
+            return Result.Winnings.Select(w =>
+            {
+                Resource paid = w.Payout.GetScaledPayout(BetAmount, User, w.Multiplier, SpinOptions);
+                // A dynamic scatter's payout takes its multiplier as it pays; the winning reports that one.
+                if (w is WinningDynamicScatter)
+                {
+                    ((WinningDynamicScatter)w).DynamicMultiplier = ((DynamicScatterPayout)w.Payout).DynamicMultiplier;
+                }
+                return paid;
+            }).ToList();
         }
     }
 }

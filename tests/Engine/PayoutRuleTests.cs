@@ -77,7 +77,7 @@ namespace Game.Tests.Engine
         [InlineData(null, 0, 20)]
         [InlineData("S", 5, 100)]
         [InlineData("Bonus", 5, 20)]
-        public void ADynamicScatterPaysTimesTheValueCollectedForItsSymbol(string symbol, double value, double won)
+        public void ADynamicScatterPaysAndReportsTheValueCollectedForItsSymbol(string symbol, double value, double won)
         {
             User user = RichUser();
             var config = Load(Basic(Strips("S", "A", "B"), Rewards(Row("S", "DynamicScatter", 3, "Credits", 2)), symbols: Symbols(Sym("S"))));
@@ -88,7 +88,7 @@ namespace Game.Tests.Engine
             }
 
             Spin spin = new SlotMachine(config).Spin(10, user, options);
-            Assert.IsType<WinningDynamicScatter>(Assert.Single(spin.Result.Winnings));
+            Assert.Equal(won / 20, Assert.IsType<WinningDynamicScatter>(Assert.Single(spin.Result.Winnings)).DynamicMultiplier);
             Assert.Equal(990 + won, user.Credits);
         }
 
