@@ -114,7 +114,7 @@ public class SimpleMachineView : MonoBehaviour
 			new CalculateFlushVFXOperation(this, LastSpin, FlushSpawnData),
 			new ChallengeOnSpinResultOperation(this, LastSpin, user),
 		});
-		UserManager.Instance.Save(false);
+		UserManager.Instance.Save(true);
 		m_spinning = false;
 	}
 

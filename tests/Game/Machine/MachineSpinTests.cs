@@ -72,6 +72,16 @@ namespace Game.Tests.Game.Machine
         }
 
         [Fact]
+        public void EachSpinSavesTheUser()
+        {
+            Start();
+            Open(Losing());
+
+            Click("SpinButton");
+            Assert.Equal(990, UserManager.Instance.LoadOrCreateUser().Credits);
+        }
+
+        [Fact]
         public void TheFlushOperationKeepsTheTallestOfOverlappingSpawnsInTheCallersListAndWithoutASpinLeavesItAlone()
         {
             Start();
