@@ -7,7 +7,8 @@ using UnityEngine;
 
 /// <summary>
 /// The machine screen's view of its machine: builds the machine from its workbook when it starts,
-/// then runs what waited for that, and runs the post-spin operations in turn.
+/// then runs what waited for that and the machine-load ad, and runs the post-spin operations in
+/// turn.
 /// </summary>
 public class SimpleMachineView : MonoBehaviour
 {
@@ -54,6 +55,7 @@ public class SimpleMachineView : MonoBehaviour
 			subscriber();
 		}
 		m_initSubscribers.Clear();
+		AdManager.Instance.TriggerAdHook("slot_machine_load");
 	}
 
 	// Opens at the default bet with the balance shown, offering the jackpot-qualifying bet when

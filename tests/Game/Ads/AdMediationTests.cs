@@ -1,6 +1,7 @@
 using System;
 using ChartboostSDK;
 using Engine;
+using Game.Tests.Game.Machine;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
@@ -27,6 +28,16 @@ namespace Game.Tests.Game.Ads
             Assert.IsType<IdleAdState>(State);
             Assert.True(user.Dates.ContainsKey("AdThrottle_interstitial"));
             Assert.False(user.Dates.ContainsKey("AdThrottle_defaultNetwork"));
+        }
+
+        [Fact]
+        public void OpeningAMachineShowsItsLoadAd()
+        {
+            AdTestSupport.Start();
+            MachineScreen.Open(MachineScreen.Book());
+            Runtime.RunFrames(3);
+
+            Assert.Contains("adPlacementFilled slot_machine_load", AdTestSupport.AdEvents());
         }
 
         [Fact]

@@ -24,6 +24,8 @@ namespace Game.Tests.Game.Machine
         /// <summary>Opens the machine as the lobby does: SlotLoader.LatestMachine, then the scene load; build adds to the scene.</summary>
         public static SimpleMachineView Open(Workbook book, Action<SimpleMachineView> build = null)
         {
+            // The boot scene's ad bridge, which AdManager looks up when the machine triggers its ad.
+            new GameObject("AdmobCustomEventListener").AddComponent<AdmobCustomEventListener>();
             string path = SimpleMachineView.GetWorkbookPath(Name);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             using (FileStream file = File.Create(path))
