@@ -1,4 +1,3 @@
-using System.Collections;
 using Engine;
 using UnityEngine;
 
@@ -16,10 +15,8 @@ public class BaseMachineSpecificUI : MonoBehaviour
 	public GameObject Toaster;
 	public tk2dTextMesh ToasterText;
 	public float ToasterTime = 3f;
-	public float RollUpTime = 1f;
 
 	private double m_bet;
-	private double m_shownCredits;
 
 	public double Bet
 	{
@@ -35,41 +32,10 @@ public class BaseMachineSpecificUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the balance, counting up or down to it over RollUpTime when rollUp is set, with the
-	/// roll-up sound when playSound is set.
+	/// Shows the balance at once: every caller passes rollUp and playSound false.
 	/// </summary>
 	public void UpdateCredits(double credits, bool rollUp, bool playSound)
 	{
-		StopCoroutine("RollCredits");
-		if (playSound)
-		{
-			SlotsAudioManager.Instance.Play(Resources.Load("Audio/CreditsRollUp") as AudioClip);
-		}
-		if (rollUp && gameObject.activeInHierarchy)
-		{
-			StartCoroutine("RollCredits", credits);
-		}
-		else
-		{
-			ShowCredits(credits);
-		}
-	}
-
-	private IEnumerator RollCredits(double credits)
-	{
-		double from = m_shownCredits;
-		float start = Time.time;
-		while (Time.time - start < RollUpTime)
-		{
-			ShowCredits(from + (credits - from) * (Time.time - start) / RollUpTime);
-			yield return null;
-		}
-		ShowCredits(credits);
-	}
-
-	private void ShowCredits(double credits)
-	{
-		m_shownCredits = credits;
 		if (CreditsText != null)
 		{
 			CreditsText.text = Astro.Util.CreditFormat(credits);

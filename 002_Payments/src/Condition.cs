@@ -7,13 +7,11 @@ using UnityEngine;
 /// <summary>
 /// A bound on one of the user's values, read from the config as
 /// {"Key": "Level", "Min": 5, "Max": 10}; Min and Max are inclusive and either may be left out.
-/// Key is "Level" (the user's level), "Payer" (1 for a payer, else 0), "Experiment:name" (the
-/// experiment's variant) or else the name of a user resource.
+/// Key is "Level" (the user's level), "Payer" (1 for a payer, else 0) or else the name of a user
+/// resource.
 /// </summary>
 public class Condition
 {
-	private const string ExperimentPrefix = "Experiment:";
-
 	public string Key { get; set; }
 	public double? Min { get; set; }
 	public double? Max { get; set; }
@@ -70,10 +68,6 @@ public class Condition
 		if (Key == "Payer")
 		{
 			return user.Stats.PayerStatus ? 1 : 0;
-		}
-		if (Key.StartsWith(ExperimentPrefix, StringComparison.Ordinal))
-		{
-			return UserManager.Instance.GetExperiment(Key.Substring(ExperimentPrefix.Length));
 		}
 		Resource resource;
 		return user.Resources.TryGetValue(Key, out resource) ? resource.Count : 0;

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 using Engine;
 using UnityEngine;
 
@@ -11,11 +9,8 @@ public static class Util
 {
 	public enum DecimalFormat
 	{
-		NoDecimals,
-		TwoDecimals
+		NoDecimals
 	}
-
-	private static readonly string[] AbbreviationSuffixes = { "", "K", "M", "B", "T" };
 
 	public static string CreditFormat(double credits)
 	{
@@ -23,28 +18,11 @@ public static class Util
 	}
 
 	/// <summary>
-	/// abbreviate shortens 1000 and above with K, M, B or T (1234567 is "1.23M"); showPlus puts a
-	/// "+" before a positive amount.
+	/// Its one caller asks for whole credits, neither abbreviated nor signed.
 	/// </summary>
 	public static string CreditFormat(double credits, bool abbreviate, bool showPlus, DecimalFormat decimals)
 	{
-		string text;
-		if (abbreviate && Math.Abs(credits) >= 1000)
-		{
-			int suffix = 0;
-			double shortened = credits;
-			while (Math.Abs(shortened) >= 1000 && suffix < AbbreviationSuffixes.Length - 1)
-			{
-				shortened /= 1000;
-				suffix++;
-			}
-			text = shortened.ToString(decimals == DecimalFormat.NoDecimals ? "0" : "0.##", CultureInfo.InvariantCulture) + AbbreviationSuffixes[suffix];
-		}
-		else
-		{
-			text = decimals == DecimalFormat.NoDecimals ? Astro.Util.CreditFormat(credits) : credits.ToString("N2", CultureInfo.InvariantCulture);
-		}
-		return showPlus && credits > 0 ? "+" + text : text;
+		return Astro.Util.CreditFormat(credits);
 	}
 
 	/// <summary>
