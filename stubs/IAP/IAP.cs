@@ -41,6 +41,8 @@ public static class IAP
             return;
         }
 
+        // A new list, since the game may be iterating the old one.
+        androidPurchasedItems = androidPurchasedItems.Where(purchase => purchase.productId != productId).ToList();
         completionHandler(true, new IAPTransaction { ProductId = productId }, null);
     }
 }

@@ -69,6 +69,10 @@ namespace Game.Tests.Game.Purchases
             Assert.Empty(user.PotentiallyUnconsumedSkus);
             Assert.Contains("Consumed product after-the-fact successfully: slots.credits.199", log);
             Assert.Contains("Could not find package for slots.gone but consuming it anyways to clear the queue.", log);
+
+            // A later re-init (after a failed purchase, an empty answer, or the poll) finds nothing left to grant.
+            PlatformConstants.PurchaseManager.RetryInitPackages();
+            Assert.Equal(100000 + 165000 + 20000, user.Credits);
         }
 
         [Fact]
