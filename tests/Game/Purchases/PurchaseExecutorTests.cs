@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
@@ -82,25 +81,16 @@ namespace Game.Tests.Game.Purchases
         }
 
         [Fact]
-        public void APaidPiggyBankPackageBreaksThePiggyBank()
+        public void APaidPiggyBankPackageBreaksTheConfigsPiggyBank()
         {
             User user = Begin();
             IAP.PurchasesSucceed = true;
-            var piggyBank = new PiggyBank { Name = "Basic", Conditions = new List<Condition>() };
-            PiggyBankManager.Instance.PiggyBanks.Add(piggyBank);
-            try
-            {
-                user.GetResource(User.PIGGY_BANK_RESOURCE).Count = 12300;
-                var purchase = Events("purchase", () => Buy(Package("piggybank_299")));
-                Assert.Equal((112300.0, 0.0, 1.0), (user.Credits, user.GetResource(User.PIGGY_BANK_RESOURCE).Count, user.GetResource("PiggyBankCollected_Basic").Count));
-                Assert.Equal(12300f, purchase.Single().Data["credits"]);
-                Assert.Equal(299, user.GetResource("LargestPurchase").Count);
-                Assert.True(Shown<PurchaseExecutor>().CelebrationDialog.gameObject.activeSelf);
-            }
-            finally
-            {
-                PiggyBankManager.Instance.PiggyBanks.Remove(piggyBank);
-            }
+            user.GetResource(User.PIGGY_BANK_RESOURCE).Count = 12300;
+            var purchase = Events("purchase", () => Buy(Package("piggybank_299")));
+            Assert.Equal((112300.0, 0.0, 1.0), (user.Credits, user.GetResource(User.PIGGY_BANK_RESOURCE).Count, user.GetResource("PiggyBankCollected_Basic").Count));
+            Assert.Equal(12300f, purchase.Single().Data["credits"]);
+            Assert.Equal(299, user.GetResource("LargestPurchase").Count);
+            Assert.True(Shown<PurchaseExecutor>().CelebrationDialog.gameObject.activeSelf);
         }
 
         // The executor's timeout is on the wall clock, so this test waits 30 real seconds.
