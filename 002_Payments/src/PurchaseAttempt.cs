@@ -18,6 +18,10 @@ public class PurchaseAttempt
 	public string Source { get; set; }
 	public string Detail { get; set; }
 	public PurchaseState State { get; private set; }
+	/// <summary>
+	/// What TriggerComplete granted, built before the grant; null until then.
+	/// </summary>
+	public IPackageModule Granted { get; private set; }
 
 	/// <summary>
 	/// Grants the package, saves the user and logs the purchase with the grants' stats.
@@ -29,7 +33,7 @@ public class PurchaseAttempt
 			return;
 		}
 
-		IPackageModule module = Package.BuildModule();
+		IPackageModule module = Granted = Package.BuildModule();
 		module.Grant();
 		UserManager.Instance.Save(true);
 

@@ -9,15 +9,15 @@ public class PurchaseCelebrationDialog : MonoBehaviour
 	public tk2dTextMesh VIPPointsText;
 	public tk2dUIItem CloseButton;
 
-	public void SetData(PurchasePackage package)
+	public void SetData(IPackageModule granted)
 	{
 		if (CreditsText != null)
 		{
-			CreditsText.text = "+" + Astro.Util.CreditFormat(package.GetGrantValue("Credits"));
+			CreditsText.text = "+" + Astro.Util.CreditFormat(granted.GetGrantValue("Credits"));
 		}
 		if (VIPPointsText != null)
 		{
-			double vipPoints = package.GetGrantValue("VIPPoints");
+			double vipPoints = granted.GetGrantValue("VIPPoints");
 			VIPPointsText.gameObject.SetActive(vipPoints > 0);
 			VIPPointsText.text = string.Format("+{0:n0} VIP", vipPoints);
 		}

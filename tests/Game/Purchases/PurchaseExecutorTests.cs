@@ -81,16 +81,20 @@ namespace Game.Tests.Game.Purchases
         }
 
         [Fact]
-        public void APaidPiggyBankPackageBreaksTheConfigsPiggyBank()
+        public void APaidPiggyBankPackageBreaksTheConfigsPiggyBankAndTheCelebrationAndSuccessOfferSeeWhatItHeld()
         {
             User user = Begin();
             IAP.PurchasesSucceed = true;
-            user.GetResource(User.PIGGY_BANK_RESOURCE).Count = 12300;
-            var purchase = Events("purchase", () => Buy(Package("piggybank_299")));
-            Assert.Equal((112300.0, 0.0, 1.0), (user.Credits, user.GetResource(User.PIGGY_BANK_RESOURCE).Count, user.GetResource("PiggyBankCollected_Basic").Count));
-            Assert.Equal(12300f, purchase.Single().Data["credits"]);
+            user.GetResource(User.PIGGY_BANK_RESOURCE).Count = 12345;
+            PurchaseExecutor executor = null;
+            var purchase = Events("purchase", () => executor = Buy(Package("piggybank_299")));
+            Assert.Equal((112345.0, 0.0, 1.0), (user.Credits, user.GetResource(User.PIGGY_BANK_RESOURCE).Count, user.GetResource("PiggyBankCollected_Basic").Count));
+            Assert.Equal(12345f, purchase.Single().Data["credits"]);
             Assert.Equal(299, user.GetResource("LargestPurchase").Count);
-            Assert.True(Shown<PurchaseExecutor>().CelebrationDialog.gameObject.activeSelf);
+            Assert.Equal("+12,345", executor.CelebrationDialog.CreditsText.text);
+
+            executor.CelebrationDialog.CloseButton.SimulateClick();
+            Assert.NotNull(Shown<SpecialOfferDialog>());
         }
 
         // The executor's timeout is on the wall clock, so this test waits 30 real seconds.

@@ -16,6 +16,7 @@ namespace Assets.Payments
         public PurchaseCelebrationDialog CelebrationDialog;
 
         private PurchasePackage m_package;
+        private IPackageModule m_granted;
         private string m_source;
         private string m_detail;
         private bool m_showCelebration;
@@ -80,6 +81,7 @@ namespace Assets.Payments
 
         public void ShowSuccess(PurchaseAttempt attempt)
         {
+            m_granted = attempt.Granted;
             UILogic uui = Object.FindObjectOfType<UILogic>();
             PurchaseUILogic purchaseUI = Object.FindObjectOfType<PurchaseUILogic>();
 
@@ -105,7 +107,7 @@ namespace Assets.Payments
                         MessageDialog.gameObject.SetActive(false);
                     }
                     CelebrationDialog.gameObject.SetActive(true);
-                    CelebrationDialog.SetData(attempt.Package);
+                    CelebrationDialog.SetData(m_granted);
                     CelebrationDialog.CloseButton.OnClick += OnCloseInternal;
                 }
                 else if (MessageDialog != null)
@@ -152,7 +154,7 @@ namespace Assets.Payments
         private void OnCloseInternal()
         {
             Close();
-            if (m_package.GetGrantValue("Credits") > 0)
+            if (m_granted.GetGrantValue("Credits") > 0)
             {
                 TriggerParams triggerParams = new TriggerParams();
                 IncentiveManager.Instance.ScheduleTriggeredNotifications<BuyPageSuccessTrigger, TriggerParams>(triggerParams);
