@@ -133,7 +133,7 @@ public class SaleDialog : DialogView
                 if (this.VIPStackingAmount != null)
                 {
                     // CreditBonusPercent is a fraction, so 0.1 shows as "10% CREDITS".
-                    this.VIPStackingAmount.text = (tierConfig.CreditBonusPercent * 100.0f) + "% CREDITS";
+                    this.VIPStackingAmount.text = Mathf.Round(tierConfig.CreditBonusPercent * 100.0f) + "% CREDITS";
                 }
             }
         }

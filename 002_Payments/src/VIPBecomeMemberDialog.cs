@@ -95,7 +95,7 @@ public class VIPBecomeMemberDialog : DialogView
 
 			if (CreditPurchases != null)
 			{
-				CreditPurchases.text = "+" + nextTier.CreditBonusPercent * 100 + "%";
+				CreditPurchases.text = "+" + Mathf.Round(nextTier.CreditBonusPercent * 100) + "%";
 			}
 
 			if (Price != null)

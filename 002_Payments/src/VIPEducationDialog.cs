@@ -103,7 +103,7 @@ public class VIPEducationDialog : DialogView
 			
 			if (CreditPurchases != null)
 			{
-				CreditPurchases.text = "+" + nextTier.CreditBonusPercent * 100 + "%";
+				CreditPurchases.text = "+" + Mathf.Round(nextTier.CreditBonusPercent * 100) + "%";
 			}
 			
 			if (Price != null)

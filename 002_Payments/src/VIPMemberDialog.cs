@@ -67,7 +67,7 @@ public class VIPMemberDialog : DialogView
 		}
 		if (CreditPurchases != null)
 		{
-			CreditPurchases.text = "+" + tier.CreditBonusPercent * 100 + "%";
+			CreditPurchases.text = "+" + Mathf.Round(tier.CreditBonusPercent * 100) + "%";
 		}
 	}
 }

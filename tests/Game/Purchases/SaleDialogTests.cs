@@ -27,7 +27,7 @@ namespace Game.Tests.Game.Purchases
         public void TheSaleDialogShowsTheSaleAndItsPackagesCheapestFirstWithTheVIPStackingBadge()
         {
             User user = Begin();
-            user.GetResource("VIPPoints").Count = 100;
+            user.GetResource("VIPPoints").Count = 2000;
             RemoteConfig.Experiments["AddsToVIP"] = 1;
             SaleDialog dialog = null;
             var viewed = Events("saleDialogView", () => dialog = OpenSale());
@@ -37,15 +37,15 @@ namespace Game.Tests.Game.Purchases
             Assert.Contains("SaleText  \"sprite: sale_title_winter\"", Runtime.DumpScreen());
             Assert.StartsWith("02:00:", dialog.SaleTimer.text);
             Assert.True(dialog.EndsInText.gameObject.activeSelf);
-            // Silver adds 10% to the credits.
-            Assert.Equal(new[] { "33,000", "88,000", "220,000" }, dialog.CreditAmount.Select(t => t.text));
+            // Platinum adds 30% to the credits.
+            Assert.Equal(new[] { "39,000", "104,000", "260,000" }, dialog.CreditAmount.Select(t => t.text));
             Assert.Equal(new[] { "WAS $1.99", "WAS $4.99", "WAS $9.99" }, dialog.WasCost.Select(t => t.text));
             Assert.Equal(new[] { "$1.49", "$3.74", "$7.49" }, dialog.PurchaseButtons.Select(b => b.GetComponent<GenericButton>().Label.text));
             Assert.Equal(new[] { true, true, false }, dialog.VIPPointText.Select(t => t.gameObject.activeSelf));
             Assert.Equal(new[] { "+2 VIP", "+5 VIP" }, dialog.VIPPointText.Take(2).Select(t => t.text));
             Assert.True(dialog.VIPStacking.activeSelf);
-            Assert.Equal("10% CREDITS", dialog.VIPStackingAmount.text);
-            Assert.Contains("VIPStackingIcon  \"sprite: Silver\"", Runtime.DumpScreen());
+            Assert.Equal("30% CREDITS", dialog.VIPStackingAmount.text);
+            Assert.Contains("VIPStackingIcon  \"sprite: Platinum\"", Runtime.DumpScreen());
 
             // Without the experiment, or in the first tier, there is no badge.
             dialog.CloseButton.SimulateClick();

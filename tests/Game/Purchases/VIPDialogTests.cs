@@ -19,23 +19,24 @@ namespace Game.Tests.Game.Purchases
         }
 
         [Theory]
-        [InlineData(0, "+25%")]
-        [InlineData(1, "0.25x")]
+        [InlineData(0, "+100%")]
+        [InlineData(1, "1x")]
         public void TheVIPDialogsShowTheNextTiersOfferByTheEconomyMode(int ddEcon, string dailyBonus)
         {
-            Begin();
+            User user = Begin();
+            user.GetResource("VIPPoints").Count = 500;
             RemoteConfig.Experiments["DDEcon"] = ddEcon;
             VIPBecomeMemberDialog member = null;
             VIPEducationDialog education = null;
             var viewed = Events("offerDialogView", () => { member = Open<VIPBecomeMemberDialog>(); education = Open<VIPEducationDialog>(); });
 
             Assert.Equal(new object[] { "VIPBecomeMember", "VIPEducation" }, viewed.Select(e => e.Data["offerName"]));
-            Assert.Equal(new[] { dailyBonus, "+10%", "ONLY $4.99", "+50,000" }, new[] { member.DailyBonus, member.CreditPurchases, member.Price, member.BonusCredits }.Select(t => t.text));
-            Assert.Equal(new[] { dailyBonus, "+10%", "ONLY $4.99", "+50,000", "SILVER VIP!" },
+            Assert.Equal(new[] { dailyBonus, "+30%", "ONLY $4.99", "+50,000" }, new[] { member.DailyBonus, member.CreditPurchases, member.Price, member.BonusCredits }.Select(t => t.text));
+            Assert.Equal(new[] { dailyBonus, "+30%", "ONLY $4.99", "+50,000", "PLATINUM VIP!" },
                 new[] { education.DailyBonus, education.CreditPurchases, education.Price, education.BonusCredits, education.TitleText }.Select(t => t.text));
             string screen = Runtime.DumpScreen();
-            Assert.Contains("VIPCard  \"sprite: SilverCardBg\"", screen);
-            Assert.Contains("VIPCardIcon  \"sprite: Silver_small_icon\"", screen);
+            Assert.Contains("VIPCard  \"sprite: PlatinumCardBg\"", screen);
+            Assert.Contains("VIPCardIcon  \"sprite: Platinum_small_icon\"", screen);
         }
 
         [Fact]
