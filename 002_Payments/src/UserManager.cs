@@ -138,6 +138,7 @@ public class UserManager
 		{
 			User.Stats.PayerStatus = true;
 		}
+		User.VIP.LastSeenTier = VIPUserEx.CalculateVIPTier(User);
 		StatsManager.Instance.LogEvent("vipStatus", new Dictionary<string, object>
 		{
 			{ "tier", VIPUserEx.CalculateVIPTier(User) },

@@ -63,6 +63,18 @@ namespace Game.Tests.Game.Purchases
         }
 
         [Fact]
+        public void TheTierAPurchaseReachesIsRecordedAsSeenWhenItsExecutorClosesSoTheMemberDialogDoesNotMarkItNew()
+        {
+            User user = Begin();
+            IAP.PurchasesSucceed = true;
+            user.GetResource("VIPPoints").Count = 1995;
+            Buy(Package("credits_999")).CelebrationDialog.CloseButton.SimulateClick();
+            Open<VIPEducationDialog>().transform.FindChild("InfoButton").GetComponent<tk2dUIItem>().SimulateClick();
+            VIPMemberDialog member = Shown<VIPMemberDialog>();
+            Assert.Equal(("Platinum", "+30%", false), (member.TierName.text, member.CreditPurchases.text, member.NewTierBadge.activeSelf));
+        }
+
+        [Fact]
         public void OkQueuesTheExecutorForTheOfferAndClosesAndCloseLogsTheCancel()
         {
             Begin();
