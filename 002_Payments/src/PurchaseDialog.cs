@@ -50,7 +50,8 @@ public class PurchaseDialog : DialogView
 			}
 
 			PurchasePackage package = packages[i];
-			CreditAmount[i].text = Util.CreditFormat(package.GetGrantValue("Credits"));
+			// The package's first grant: credits, or e.g. energy on EnergyPage.
+			CreditAmount[i].text = Util.CreditFormat(package.CalculateAllResourcesGranted()[0].Count);
 			// Prices are in cents, so 499 shows as "$4.99".
 			Price[i].text = string.Format("${0:0.00}", package.Price / 100f);
 			BuyButtons[i].OnClick += () => Buy(package);

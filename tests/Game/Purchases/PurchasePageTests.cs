@@ -65,7 +65,7 @@ namespace Game.Tests.Game.Purchases
             UI.ShowPurchaseDialog("energy", "", null, "EnergyPage");
             page = Shown<PurchaseDialog>();
             Assert.Equal(new[] { true, false, false }, page.BuyButtons.Select(b => b.gameObject.activeSelf));
-            Assert.Equal("$0.99", page.Price[0].text);
+            Assert.Equal(("10", "$0.99"), (page.CreditAmount[0].text, page.Price[0].text));
         }
     }
 }
