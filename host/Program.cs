@@ -204,8 +204,8 @@ public static class Program
     }
 
     // Gives each named field of the owner a child object of its own name holding the field's type;
-    // an array field gets three, numbered.
-    private static T Bind<T>(T owner, params string[] fields) where T : Component
+    // an array field gets three, numbered. The tests bind their dialog prefabs with it too.
+    public static T Bind<T>(T owner, params string[] fields) where T : Component
     {
         foreach (string name in fields)
         {

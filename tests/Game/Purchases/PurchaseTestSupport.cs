@@ -60,45 +60,20 @@ namespace Game.Tests.Game.Purchases
             return StatsManager.Instance.Events.Skip(before).Where(e => e.Name == name).ToArray();
         }
 
-        // Gives each public UI field of the component a child named after it (arrays get three,
-        // numbered) holding that field's component; game components among them are filled the same way.
+        // Gives each public UI field of the component a child named after it, as the host binds its
+        // prefabs (arrays get three, numbered); game components among them are filled the same way.
         private static void Fill(Component owner)
         {
-            foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            FieldInfo[] fields = owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).Where(field =>
             {
                 Type type = field.FieldType.IsArray ? field.FieldType.GetElementType() : field.FieldType;
-                if (type == typeof(Camera) || (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)))
-                {
-                    continue;
-                }
-                if (!field.FieldType.IsArray)
-                {
-                    field.SetValue(owner, Part(owner, field.Name, type));
-                    continue;
-                }
-                Array parts = Array.CreateInstance(type, SaleDialog.NumberOfSlots);
-                for (int i = 0; i < parts.Length; i++)
-                {
-                    parts.SetValue(Part(owner, field.Name + i, type), i);
-                }
-                field.SetValue(owner, parts);
-            }
-        }
-
-        private static object Part(Component owner, string name, Type type)
-        {
-            var go = new GameObject(name);
-            go.transform.parent = owner.transform;
-            if (type == typeof(GameObject) || type == typeof(Transform))
+                return type != typeof(Camera) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type));
+            }).ToArray();
+            Program.Bind(owner, fields.Select(f => f.Name).ToArray());
+            foreach (FieldInfo field in fields.Where(f => f.FieldType.Assembly == typeof(PurchaseExecutor).Assembly && !f.FieldType.IsArray))
             {
-                return type == typeof(GameObject) ? go : go.transform;
+                Fill((Component)field.GetValue(owner));
             }
-            Component part = Add(go, type);
-            if (part.GetType().Assembly == typeof(PurchaseExecutor).Assembly)
-            {
-                Fill(part);
-            }
-            return part;
         }
 
         private static Component Add(GameObject go, Type type)
