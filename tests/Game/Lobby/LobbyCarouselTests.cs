@@ -11,6 +11,9 @@ namespace Game.Tests.Game.Lobby
 {
     public class LobbyCarouselTests
     {
+        // A shipped placeholder banner image.
+        private const string Image = "file://Data/Carousel/Sale.png";
+
         [Fact]
         public void ParseLobbyCarouselSkipsUnknownTypesAndReadsConditions()
         {
@@ -36,17 +39,16 @@ namespace Game.Tests.Game.Lobby
         public void CarouselBuildsPagesFromItemsWhoseConditionsHold()
         {
             OpenLobby();
-            string image = ImageUrl();
             LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
             {
-                Item("Machine", "MachineBanner", Data(("ImageURL", image), ("MachineName", "Diamonds"), ("FriendlyName", "Diamond Rush"))),
-                Item("Machine", "MachineBanner", Data(("ImageURL", image), ("MachineName", "Treasure"), ("FriendlyName", "Treasure Cove"))),
-                Item("Purchase", "PurchaseBanner", Data(("ImageURL", image), ("PackageName", "credits_499"))),
-                Item("Sales", "SaleBanner", Data(("ImageURL", image))),
-                Item("Challenges", "ChallengeBanner", Data(("ImageURL", image))),
+                Item("Machine", "MachineBanner", Data(("ImageURL", Image), ("MachineName", "Diamonds"), ("FriendlyName", "Diamond Rush"))),
+                Item("Machine", "MachineBanner", Data(("ImageURL", Image), ("MachineName", "Treasure"), ("FriendlyName", "Treasure Cove"))),
+                Item("Purchase", "PurchaseBanner", Data(("ImageURL", Image), ("PackageName", "credits_499"))),
+                Item("Sales", "SaleBanner", Data(("ImageURL", Image))),
+                Item("Challenges", "ChallengeBanner", Data(("ImageURL", Image))),
                 Item("CrossPromo", "CrossPromoBanner", Data()),
                 Item("RateApp", "RateAppBanner", Data(("ImageURL", "https://assets.example/rate.png"))),
-                Item("NextLevel", "NextLevelBanner", Data(("ImageURL", image)), MinLevel(5)),
+                Item("NextLevel", "NextLevelBanner", Data(("ImageURL", Image)), MinLevel(5)),
                 Item("Generic", "NextLevelBanner", Data()),
             });
             ReloadLobby();
@@ -68,11 +70,10 @@ namespace Game.Tests.Game.Lobby
         public void CarouselPagesAdvanceByThemselvesAndLoop()
         {
             OpenLobby();
-            string image = ImageUrl();
             LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
             {
-                Item("Challenges", "ChallengeBanner", Data(("ImageURL", image))),
-                Item("RateApp", "RateAppBanner", Data(("ImageURL", image))),
+                Item("Challenges", "ChallengeBanner", Data(("ImageURL", Image))),
+                Item("RateApp", "RateAppBanner", Data(("ImageURL", Image))),
             });
             ReloadLobby();
             // The pages are shuffled: the one at 0 shows first, the other waits one page on.

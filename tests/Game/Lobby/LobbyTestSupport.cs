@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Engine;
 using UnityEngine;
@@ -47,18 +46,6 @@ namespace Game.Tests.Game.Lobby
         public static string[] Shown(string name)
         {
             return Runtime.DumpScreen().Split('\n').Select(l => l.Trim()).Where(l => l == name || l.StartsWith(name + " ")).ToArray();
-        }
-
-        /// <summary>A file:// address of a PNG header of that size, which the stand-in's WWW reads as an image.</summary>
-        public static string ImageUrl(int width = 64, int height = 32)
-        {
-            byte[] png = new byte[24];
-            new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R' }.CopyTo(png, 0);
-            BitConverter.GetBytes(width).Reverse().ToArray().CopyTo(png, 16);
-            BitConverter.GetBytes(height).Reverse().ToArray().CopyTo(png, 20);
-            string path = Path.Combine(Path.GetTempPath(), "lobby-test-" + width + "x" + height + ".png");
-            File.WriteAllBytes(path, png);
-            return "file://" + path;
         }
     }
 }
