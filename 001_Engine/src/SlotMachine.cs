@@ -140,13 +140,14 @@ namespace Engine
         public Spin Spin(double bet, User user, SpinOptions options)
         {
             bool hasFreeSpins = false;
+            double unscaledBet = bet;
 
             // From here on, bet is the amount scaled by the user's multiplier.
             bet = bet * user.BetMultiplier;
 
             MachineSymbols visibleSymbols = new MachineSymbols();
             List<DisplayMechanic> displayMechanics = new List<DisplayMechanic>();
-            List<Buff> spawnedBuffs = null;
+            List<Buff> spawnedBuffs = new List<Buff>();
             List<Buff> removeBuffs = new List<Buff>();
 
             List<Buff> activeBuffs = user.BuffManager.GetValidActiveBuffs(config.Name, config.BetResource);
@@ -325,7 +326,7 @@ namespace Engine
                 {
                     for (int y = 0; y < visibleSymbols[x].Count; y++)
                     {
-                        spawnedBuffs = user.BuffManager.TryAddStickyWild(x, y, visibleSymbols[x][y], config.Name, config.BetResource);
+                        spawnedBuffs.AddRange(user.BuffManager.TryAddStickyWild(x, y, visibleSymbols[x][y], config.Name, config.BetResource));
                     }
                 }
             }
@@ -345,7 +346,7 @@ namespace Engine
                 {
                     for (int pos = 0; pos < visibleSymbols[reelIdx].Count; pos++)
                     {
-                        spawnedBuffs = user.BuffManager.TryAddMeltingStickyWild(reelIdx, pos, visibleSymbols[reelIdx][pos], numberOfSpins, config.Name, config.BetResource, visibleSymbols[reelIdx].Count, false);
+                        spawnedBuffs.AddRange(user.BuffManager.TryAddMeltingStickyWild(reelIdx, pos, visibleSymbols[reelIdx][pos], numberOfSpins, config.Name, config.BetResource, visibleSymbols[reelIdx].Count, false));
                     }
                 }
             }
@@ -485,7 +486,7 @@ namespace Engine
 
                 options.RetryCount--;
 
-                return Spin(bet, user, options);
+                return Spin(unscaledBet, user, options);
             }
 
             // Do these near the end after any retry check

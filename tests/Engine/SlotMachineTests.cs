@@ -101,6 +101,23 @@ namespace Game.Tests.Engine
         }
 
         [Fact]
+        public void ARetriedSpinScalesTheBetOnceAndTakesBackEveryWildItStuck()
+        {
+            // Stops 0,0,0 stick wilds on two cells and pay nothing; the retry shows no wild.
+            var stops = Stops("0,0,0");
+            var config = Load(Basic(Strips("W W B B B", "B B B B B", "A A A A A"), machine: new[] { Row("StickyPattern", "Wilds") }));
+            User user = RichUser();
+            user.BetMultiplier = 2;
+            user.BuffManager.OnBuffAdded += b => stops.ResultString = "2,0,0";
+            SpinOptions options = Managed();
+            options.RetryCount = 1;
+
+            Spin spin = Forced(config, stops).Spin(10, user, options);
+            Assert.Equal((-20.0, 20.0), (spin.Result.SpinCost.Count, spin.Result.SpinExp));
+            Assert.Empty(user.BuffManager.ActiveBuffs);
+        }
+
+        [Fact]
         public void CanSpinRefusesAUserWhoCannotCoverTheBet()
         {
             var machine = new SlotMachine(Load(Basic()));
