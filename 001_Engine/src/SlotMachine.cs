@@ -1701,8 +1701,8 @@ namespace Engine
                 }
             }
 
-            // Credits winnings sort first, and winnings of the same reward type sort by Amount,
-            // largest first.
+            // Credits winnings sort first, other reward types follow grouped by name, and
+            // winnings of the same reward type sort by Amount, largest first.
             result.Winnings.Sort((a, b) =>
             {
                 if (a.Payout.RewardType == b.Payout.RewardType)
@@ -1715,7 +1715,12 @@ namespace Engine
                     return -1;
                 }
 
-                return 1;
+                if (b.Payout.RewardType == "Credits")
+                {
+                    return 1;
+                }
+
+                return string.CompareOrdinal(a.Payout.RewardType, b.Payout.RewardType);
             });
 
             result.FinalPositions = finalReelPositions;
