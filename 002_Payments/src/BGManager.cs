@@ -571,10 +571,8 @@ public class BGManager : MonoBehaviour {
         // ambient plays only at exactly 1, so any fade or duck pauses it.
         set {
             this.musicVol = value;
-            // BonusMusic and FreeSpinMusic are read without null checks, unlike ProgressiveMusic
-            // and AmbientSound.
-            BonusMusic.volume = value;
-            FreeSpinMusic.volume = value;
+            if (BonusMusic != null) BonusMusic.volume = value;
+            if (FreeSpinMusic != null) FreeSpinMusic.volume = value;
             int index = GetSlotMusicIndex();
             AllSlotMusic[index].volume = value;
             if (AmbientSound != null) {

@@ -62,6 +62,17 @@ namespace Game.Tests.Game.Machine
         }
 
         [Fact]
+        public void BonusAndFreeSpinMusicMayBeLeftUnassigned()
+        {
+            BGManager bg = Background();
+            (bg.BonusMusic, bg.FreeSpinMusic) = (null, null);
+            Runtime.RunFrames(1);
+            Assert.True(bg.AmbientSound.isPlaying);
+            bg.DuckBGAudio(4);
+            Assert.Equal(0.3f, bg.SlotMusic.volume);
+        }
+
+        [Fact]
         public void TransitionsShowForTheirFeatureOrTradeAndHideTogether()
         {
             BGManager bg = Background();
