@@ -388,6 +388,8 @@ public class AttemptFillAdState : ShowAdState
 					switch(networkName)
 					{
 						default:
+							// No network shows a sale, so the next index is tried.
+							StateMachine.TransitionTo(new AttemptFillAdState(Placement, FallbackPlacement, FillIndex + 1));
 							break;
 					}
 				}

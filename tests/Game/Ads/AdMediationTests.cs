@@ -168,6 +168,18 @@ namespace Game.Tests.Game.Ads
         }
 
         [Fact]
+        public void ASalePlacementThatNoNetworkCanShowIsSkipped()
+        {
+            AdTestSupport.Start();
+            UserManager.Instance.User.LastBundleConfig.GetAdPlacements(Platform.Android).Find(p => p.Name == "lobby_return").IsSale = true;
+
+            AdManager.Instance.TriggerAdHook("lobby_return");
+
+            Assert.Equal(new[] { "adPlacementSkipped lobby_return" }, AdTestSupport.AdEvents());
+            Assert.IsType<IdleAdState>(State);
+        }
+
+        [Fact]
         public void TriggersWhileBusyAreIgnoredAndTheSixthForcesIdle()
         {
             AdTestSupport.Start();
