@@ -18,6 +18,9 @@ public class VFX_FadeIn : MonoBehaviour
 	// tween used to do the HOTween fade
 	private Tweener myTween;
 	
+	// tween used to do the HOTween fade of the textmesh
+	private Tweener myTextTween;
+	
 	// sprite component for the attached object
 	private tk2dBaseSprite mySprite;
 	
@@ -69,40 +72,49 @@ public class VFX_FadeIn : MonoBehaviour
 		}
 	}
 	
-	// on start, begin the fade in effect
+	// on start, begin the fade in effect, unless OnEnable already began it
 	void Start()
 	{
-		DoFade();												// start the fade
+		if (!ReplayOnActivate)
+		{
+			DoFade();											// start the fade
+		}
 	}
 
-	// on enable, set invisible and, if enabled, start the fade in effect
+	// on enable, if replay is on, set invisible and start the fade in effect
 	void OnEnable()
 	{
-		// Resetting alpha on every enable makes a replay start from invisible rather than from the
+		// Resetting alpha on every replay makes it start from invisible rather than from the
 		// last faded value.
-		if (mySprite != null)
+		if (mySprite != null && ReplayOnActivate)
 		{
 			SetInvisibleSprite(mySprite);						// set invisible
 		}
 		
-		if (myTextMesh != null)
+		if (myTextMesh != null && ReplayOnActivate)
 		{
 			SetInvisibleTextMesh(myTextMesh);					// set invisible
 		}
 		
-		if (ReplayOnActivate)
+		// Without replay, a fade that OnDisable cut short goes on from where it stopped.
+		if (ReplayOnActivate || myTween != null || myTextTween != null)
 		{
 			DoFade();											// start the fade
 		}
 	}
 	
-	// kill the tween before being disabled
+	// kill the tweens before being disabled
 	void OnDisable()
 	{
-		// Kills the tween so it does not keep writing colour while the object is inactive.
+		// Kills the tweens so they do not keep writing colour while the object is inactive.
 		if (myTween != null)
 		{
 			myTween.Kill();										// stop the HOTween
+		}
+		
+		if (myTextTween != null)
+		{
+			myTextTween.Kill();									// stop the HOTween
 		}
 	}
 	
@@ -148,7 +160,7 @@ public class VFX_FadeIn : MonoBehaviour
 	// fade in the textmesh
 	void FadeInTextMesh()
 	{
-		myTween = HOTween.To(myTextMesh, FadeDuration, new TweenParms()
+		myTextTween = HOTween.To(myTextMesh, FadeDuration, new TweenParms()
 			.Prop("color", originalTextMeshColor)
 			.Delay(StartDelay)
 		);

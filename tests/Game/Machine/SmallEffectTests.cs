@@ -42,6 +42,28 @@ namespace Game.Tests.Game.Machine
         }
 
         [Fact]
+        public void FadeInWithoutReplayShowsItsSpriteOnEachLaterEnableAndFinishesAFadeCutShort()
+        {
+            GameTestSupport.Start();
+            var go = new GameObject("Label");
+            go.SetActive(false);
+            var own = new Color(1f, 0.5f, 0.5f, 0.8f);
+            tk2dSprite sprite = go.AddComponent<tk2dSprite>();
+            sprite.color = own;
+            go.AddComponent<VFX_FadeIn>().ReplayOnActivate = false;
+
+            go.SetActive(true);
+            Runtime.RunFor(0.5f);
+            go.SetActive(false);
+            go.SetActive(true);
+            Runtime.RunFor(1.05f);
+            Assert.Equal(own, sprite.color);
+            go.SetActive(false);
+            go.SetActive(true);
+            Assert.Equal(own, sprite.color);
+        }
+
+        [Fact]
         public void FadeInWarnsWithTheObjectsPathWhenThereIsNothingToFade()
         {
             GameTestSupport.Start();
