@@ -58,7 +58,7 @@ public class AppLovinStatusListener : AdStatusListener
             // The expected form is "REWARDAPPROVEDINFO|amount|currency"; a missing field throws
             // IndexOutOfRange and a non-numeric amount throws FormatException. The currency is
             // read but not passed on.
-            double numPoints = double.Parse(splitString[1]);
+            double numPoints = double.Parse(splitString[1], System.Globalization.CultureInfo.InvariantCulture);
             string currency = splitString[2];
             if (OnRewardApproved != null) { OnRewardApproved(numPoints); }
         }

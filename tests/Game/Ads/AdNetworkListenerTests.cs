@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -26,6 +27,25 @@ namespace Game.Tests.Game.Ads
             }
 
             Assert.Equal(new[] { "preloaded", "filled", "filled", "closed", "failed", "reward loaded", "reward hidden", "approved 25" }, heard);
+        }
+
+        [Fact]
+        public void AppLovinRewardPointsReadTheSameInEveryLocale()
+        {
+            AdTestSupport.Start();
+            double points = 0;
+            AdManager.Instance.AppLovinListener.OnRewardApproved += p => points = p;
+            CultureInfo before = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                AdManager.Instance.AppLovinListener.onAppLovinEventReceived("REWARDAPPROVEDINFO|2.5|coins");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = before;
+            }
+            Assert.Equal(2.5, points);
         }
 
         [Fact]
