@@ -47,6 +47,15 @@ public class AdmobStatusListener : AdStatusListener
         // A non-empty variant id takes precedence over the base placement id.
         string placementID = string.IsNullOrEmpty(config.PlacementIdVariant) ? config.PlacementId : config.PlacementIdVariant;
 
+        // An earlier ad that failed or never loaded is let go before the new one replaces it.
+        if (Ad != null)
+        {
+            Ad.AdLoaded -= Ad_AdLoaded;
+            Ad.AdFailedToLoad -= Ad_AdFailedToLoad;
+            Ad.AdClosed -= Ad_AdClosed;
+            Ad.Destroy();
+        }
+
         Ad = new InterstitialAd(placementID);
 
         // Create an empty ad request.

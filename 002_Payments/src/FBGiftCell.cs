@@ -51,7 +51,7 @@ public class FBGiftCell : MonoBehaviour
                         return;
                     }
 
-                    if (this.gameObject == null || this.Image == null || this.Image.gameObject == null)
+                    if (this == null || this.Image == null || this.Image.gameObject == null)
                     {
                         return;
                     }

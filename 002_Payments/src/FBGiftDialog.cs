@@ -108,7 +108,7 @@ public class FBGiftDialog : DialogView
             FacebookManager.Instance.GetNonAppFriends(delegate(List<FBUser> nonAppFriends) 
              {  
                  // Stats are only logged once both friend lists are available.
-                 if (nonAppFriends == null)
+                 if (appFriends == null || nonAppFriends == null)
                  {
                      return;
                  }

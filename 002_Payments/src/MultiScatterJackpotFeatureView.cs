@@ -112,7 +112,7 @@ public class MultiScatterJackpotFeatureView : MonoBehaviour
                         if (UserManager.Instance.User.BetAmount >= multiScatterJackpotConfig.MinBet)
                         {
                             JackpotModules[i].RewardText.color = new Color(0, 255, 0);
-                            JackpotModules[i].RewardText.color2 = new Color(0, 100, 0);
+                            JackpotModules[i].RewardText.color2 = new Color(0, 100 / 255f, 0);
                             // Worked example: a jackpot of 500, MinBet 100 and a bet of 300 show
                             // 1500.
                             rewardMulti = multiScatterJackpotConfig.Jackpots[i] * (UserManager.Instance.User.BetAmount / multiScatterJackpotConfig.MinBet);
@@ -120,7 +120,7 @@ public class MultiScatterJackpotFeatureView : MonoBehaviour
                         else
                         {
                             JackpotModules[i].RewardText.color = new Color(255, 0, 0);
-                            JackpotModules[i].RewardText.color2 = new Color(100, 0, 0);
+                            JackpotModules[i].RewardText.color2 = new Color(100 / 255f, 0, 0);
                             rewardMulti = multiScatterJackpotConfig.Jackpots[i];
                         }
                     }
