@@ -226,10 +226,11 @@ namespace Engine
             else
             {
                 // With no candidate, flags an early death so the caller stops, and searches for a
-                // consumed position instead.
+                // consumed position instead. A death search that finds no consumed position in
+                // reach takes a live one instead, so the run still ends on a move that pays 0.
                 earlyDeath = true;
                 bool dummy;
-                return FindPositionWithinRange(curPos, availablePositions, StepType.Death, out dummy);
+                return FindPositionWithinRange(curPos, availablePositions, stepType == StepType.Death ? StepType.Standard : StepType.Death, out dummy);
             }
 
         }

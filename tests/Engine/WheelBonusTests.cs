@@ -63,5 +63,19 @@ namespace Game.Tests.Engine
             Assert.Equal(30, results[0].Winning + results[1].Winning);
             Assert.Equal(0, results[2].Winning);
         }
+
+        [Fact]
+        public void Wheel_EndsWithAZeroMoveWhenNoUsedPositionIsInReach()
+        {
+            // Reach 2 on six positions: after the first move no used position can come in reach.
+            var machine = new WheelBonusMachine(Wheel(2, new[] { Row(2, 1) }, 10, 20, 30, 40, 50, 60));
+
+            List<WheelResult> results = machine.GetResults(1, new LCG(3)).ToList();
+
+            Assert.Equal(2, results.Count);
+            Assert.True(results[0].Winning > 0);
+            Assert.Equal(0, results[1].Winning);
+            Assert.All(results, r => Assert.InRange(r.Steps, 1, 2));
+        }
     }
 }
