@@ -231,7 +231,7 @@ namespace Engine
                 multiplier = 1000;
             }
 
-            return ((int)(value / multiplier) * multiplier);
+            return (Math.Truncate(value / multiplier) * multiplier);
         }
 
         private void SuffleRemainingRow(List<PyramidProgressiveResult> Pool, ref Queue<Resource> NonWinnings, double betAmount)

@@ -58,6 +58,14 @@ namespace Game.Tests.Engine
         }
 
         [Fact]
+        public void Pyramid_AScaledWinPastTheIntRangeIsPaidInFull()
+        {
+            var machine = Pyramid(1, new object[] { "Credits", 1000, true, 1, "EndBonus", 0, false, 1 });
+            Queue<Resource> nonWinnings;
+            Assert.Equal(3e9, machine.BuildWinnings(new User(), 3e6, out nonWinnings).First().Count);
+        }
+
+        [Fact]
         public void Pyramid_FirstPlayWinsTheFtueMinimumBeforeItMayEnd()
         {
             var machine = Pyramid(0, new object[] { "Credits", 2, true, 1, "Credits", 4, true, 1, "EndBonus", 0, false, 100 });
