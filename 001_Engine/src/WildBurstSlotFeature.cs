@@ -110,8 +110,9 @@ namespace Engine
             if (DisplayMechanic != null)
             {
                 // Writing the remembered symbols into the spin puts back what the wilds replaced.
+                // Last swap first, so a cell stamped by two shapes ends with its own symbol.
                 spin.DisplayMechanics.Add(this.DisplayMechanic);
-                foreach (var sym in ToSwap)
+                foreach (var sym in Enumerable.Reverse(ToSwap))
                 {
                     spin.MachineSymbols[sym.Point.X][sym.Point.Y] = sym.Symbol;
                 }

@@ -35,6 +35,16 @@ namespace Game.Tests.Engine
         }
 
         [Fact]
+        public void OverlappingWildBurstsPutEveryReplacedSymbolBack()
+        {
+            // Two 2x1 shapes anchored at reels 0 and 1 of the middle row both stamp reel 1.
+            var book = Basic().Sheet("WildBurstOptions", Row("Quantity", "Weight"), Row(2, 1)).Sheet("WildBurstShape", Row(1, 1))
+                .Sheet("WildBurstWeightLayout", Row(0, 0, 0), Row(1, 1, 0), Row(0, 0, 0));
+            Spin spin = new SlotMachine(Load(book)).Spin(10, RichUser(), new SpinOptions());
+            Assert.All(spin.Result.MachineSymbols, r => Assert.All(r, s => Assert.Equal("A", s.Name)));
+        }
+
+        [Fact]
         public void AWildBurstUsesTheNamedReplacementAndClipsAtTheEdge()
         {
             // A 4x1 shape of the replacement b over the middle row, clipped to three reels.
