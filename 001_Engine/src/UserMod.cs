@@ -14,8 +14,8 @@ namespace Engine
     public class UserMod
     {
         /// <summary>
-        /// Tabs are matched by exact name and tabs with other names are skipped. A tab that is
-        /// absent leaves its properties null.
+        /// Tabs are matched by exact name and tabs with other names are skipped. An absent Changes
+        /// tab leaves no changes; another absent tab leaves its properties null.
         /// </summary>
         public UserMod(Stream fileStream)
         {
@@ -39,8 +39,8 @@ namespace Engine
             }
         }
 
-        public List<Resource> Absolutes { get; set; }
-        public List<Resource> Deltas { get; set; }
+        public List<Resource> Absolutes { get; set; } = new List<Resource>();
+        public List<Resource> Deltas { get; set; } = new List<Resource>();
 
         public List<Experiment> Experiments { get; set; }
 

@@ -33,5 +33,14 @@ namespace Game.Tests.Engine
             Assert.Equal(1, user.Credits);
             Assert.Single(user.UserModHistory);
         }
+
+        [Fact]
+        public void UserMod_WithoutAChangesTabStillRecordsItsVersion()
+        {
+            var mod = new UserMod(new Workbook().Sheet("Data", Row("Version", "2024-2")).ToStream());
+            var user = new User();
+            Assert.True(mod.TryExecuteMod(user));
+            Assert.Equal(new[] { "2024-2" }, user.UserModHistory);
+        }
     }
 }
