@@ -344,8 +344,9 @@ namespace Engine
                 }
 
                 double chanceSum = noWild + wildSum;
-                // The comparison is exact, with no tolerance.
-                if (definesWildChances && chanceSum != 1d)
+                // The comparison allows for rounding, since decimal chances such as 0.1, 0.2 and
+                // 0.7 do not add up to exactly 1 in floating point.
+                if (definesWildChances && Math.Abs(chanceSum - 1d) > 1e-9)
                     throw new Exception(string.Format("Loss config {0} no wild chance + wild chance equals: {1} when it should be 100%. NoWildChance={2}, WithWildChance={3}", symbol, chanceSum.ToString("P"), noWild, wildSum));
 
                 // Loss payouts carry no reward type and a zero amount.

@@ -68,6 +68,14 @@ namespace Game.Tests.Engine
         }
 
         [Fact]
+        public void LossWildChancesThatAddUpToOneOnlyUpToRoundingLoad()
+        {
+            var book = Book().Sheet("Loss1", Row("Symbol", "Type", "Count", "OptionalPatternMatch", "Chance", "NoWild", "Wild2", "Wild3"),
+                Row("B", "Line", 3, null, 1, 0.1, 0.2, 0.7));
+            Assert.Equal(0.1, new SingleLineSlotConfig(book.ToStream()).LossConfigVariants.ConfigData[1][0].NoWild);
+        }
+
+        [Fact]
         public void ALossTabWithoutARequiredColumnFails()
         {
             var book = new Workbook()
