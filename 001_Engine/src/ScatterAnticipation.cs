@@ -114,7 +114,7 @@ namespace Engine
                         hasHit = true;
                     }
                 }
-                else if (numOfScatters == Count)
+                else if (numOfScatters >= Count)
                 {
                     // Ender ***
                     anticipationActive = false;
