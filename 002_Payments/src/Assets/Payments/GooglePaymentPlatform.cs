@@ -210,7 +210,7 @@ namespace Assets.Payments
             formData.AddField("app", PlatformConstants.APP_PREFIX);
 
             // Send a request off
-            var verificationEndpoint = new WWW("http://payments.example/androidReceiptValidator.dhd", formData);
+            var verificationEndpoint = new WWW("https://payments.example/androidReceiptValidator.dhd", formData);
 
             // Wait for a response
             yield return verificationEndpoint;

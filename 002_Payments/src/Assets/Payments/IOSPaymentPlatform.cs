@@ -40,7 +40,7 @@ namespace Assets.Payments
       formData.AddField("app", PlatformConstants.APP_PREFIX);
 
       // Send a request off
-      var verificationEndpoint = new WWW("http://payments.example/itunesReceiptValidator.php", formData);
+      var verificationEndpoint = new WWW("https://payments.example/itunesReceiptValidator.php", formData);
 
       // Wait for a response
       yield return verificationEndpoint;
