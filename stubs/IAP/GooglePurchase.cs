@@ -2,4 +2,7 @@
 public class GooglePurchase
 {
     public string productId;
+    // The purchase data and its signature, for receipt verification.
+    public string originalJson;
+    public string signature;
 }

@@ -76,6 +76,24 @@ namespace Game.Tests.Game.Purchases
         }
 
         [Fact]
+        public void UnderStrictGrantingALeftoverStorePurchaseIsVerifiedBeforeItIsGranted()
+        {
+            User user = Begin();
+            IAP.PurchasesSucceed = true;
+            RemoteConfig.Experiments["StrictPurchaseGranting"] = 1;
+            IAP.androidPurchasedItems.Add(new GooglePurchase { productId = "slots.credits.199" });
+            var verification = Events("purchaseVerification", () =>
+            {
+                PlatformConstants.PurchaseManager.RetryInitPackages();
+                PlatformConstants.PurchaseManager.DoGameStartActions();
+            });
+
+            // The validator can't be reached, so nothing is granted yet.
+            Assert.Equal(("slots.credits.199", "LeftOver", "Unknown"), ((string)verification.Single().Data["sku"], (string)verification.Single().Data["source"], (string)verification.Single().Data["result"]));
+            Assert.Equal(100000, user.Credits);
+        }
+
+        [Fact]
         public void IOSAndFacebookPlatformsInitAtOnceAndLeaveAPurchasePending()
         {
             Begin();

@@ -189,6 +189,10 @@ namespace Assets.Payments
                 {
                     tempAttempt.TriggerComplete();
                 }
+                else
+                {
+                    UnityRunner.Instance.StartCoroutine(VerifyAndroidPurchase(purchase.originalJson, purchase.signature, tempAttempt));
+                }
             }
         }
 
