@@ -72,8 +72,9 @@ public class SpecialOfferDialog : DialogView
 		if (Package == null)
         {
 			Debug.LogError("Invalid package set in Special Offer: " + offer.PackageName);
-			// Returning early leaves the buttons unhooked and no view logged, while Close still
-			// logs a cancel for the offer.
+			// Returning early leaves the purchase button unhooked and no view logged; the close
+			// button still closes, and Close still logs a cancel for the offer.
+			CloseButton.OnClick += CloseButton_OnClick;
 			return;
 		}
 

@@ -70,11 +70,13 @@ namespace Game.Tests.Game.Purchases
         }
 
         [Fact]
-        public void AnOfferForAnUnknownPackageIsLogged()
+        public void AnOfferForAnUnknownPackageIsLoggedAndItsCloseButtonStillClosesIt()
         {
             Begin();
             string log = Logged(() => UnityRunner.Instance.StartCoroutine(SpecialDealDialog.LoadSpecialDealDialog(Deal(package: "no_such_package"), null, false)));
             Assert.Contains("Invalid package set in Special Offer: no_such_package", log);
+            Shown<SpecialDealDialog>().CloseButton.SimulateClick();
+            Assert.Null(Shown<SpecialDealDialog>());
         }
 
         [Fact]
