@@ -88,7 +88,7 @@ public class SpendEnergyDialog : DialogView
 		m_onPurchaseComplete = onPurchaseComplete;
 
         ResourceConfig config = PlatformConstants.GetConfig<ResourceConfig>();
-        if (UserManager.Instance.User.GetResource(config.ResourceName).Count >= m_unlockCost)
+        if (config != null && UserManager.Instance.User.GetResource(config.ResourceName).Count >= m_unlockCost)
 		{
 			if (Title != null)
 			{

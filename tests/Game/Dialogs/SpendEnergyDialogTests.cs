@@ -39,6 +39,19 @@ namespace Game.Tests.Game.Dialogs
         }
 
         [Fact]
+        public void WithoutAResourceConfigTheDialogOpensAsNotEnoughEnergyAndBuyJustCloses()
+        {
+            User user = GameTestSupport.Start();
+            PlatformConstants.SetConfigs(new object[0]);
+            SpendEnergyDialog dialog = OpenSpendEnergy(user, 50);
+            Assert.Equal(new[] { "Not enough Energy!", "Buy" }, new[] { dialog.Title, dialog.ButtonText }.Select(t => t.text));
+
+            Click("Buy");
+            Assert.Equal(0, m_unlocked);
+            Assert.True(dialog == null);
+        }
+
+        [Fact]
         public void BuyWithoutEnoughEnergyOpensTheEnergyPurchasePage()
         {
             User user = GameTestSupport.Start();
