@@ -50,9 +50,8 @@ public class SimpleProgressiveBetDialog : DialogView
 
     private void NonQualifyingClicked()
     {
-        // The logged Amount is the qualifying bet even on this path, and the red toaster is told
-        // that amount too.
-        StatsManager.Instance.LogEvent("ProgressiveBetSelectDialog", new Dictionary<string, object> { { "QualifyingBet", false }, { "Machine", m_machineName }, { "Amount", m_qualifyingBetAmount } }, false);
+        // The red toaster is told the qualifying bet, the one to play to qualify.
+        StatsManager.Instance.LogEvent("ProgressiveBetSelectDialog", new Dictionary<string, object> { { "QualifyingBet", false }, { "Machine", m_machineName }, { "Amount", m_nonQualifyingBetAmount } }, false);
         HandleBetPress(m_nonQualifyingBetAmount);
         m_machineUI.ShowRedProgressiveToaster(m_qualifyingBetAmount);
     }
