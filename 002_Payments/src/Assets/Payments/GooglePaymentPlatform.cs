@@ -189,6 +189,10 @@ namespace Assets.Payments
                 {
                     tempAttempt.TriggerComplete();
                 }
+                else
+                {
+                    UnityRunner.Instance.StartCoroutine(VerifyAndroidPurchase(purchase.originalJson, purchase.signature, tempAttempt));
+                }
             }
         }
 
@@ -210,7 +214,7 @@ namespace Assets.Payments
             formData.AddField("app", PlatformConstants.APP_PREFIX);
 
             // Send a request off
-            var verificationEndpoint = new WWW("http://payments.example/androidReceiptValidator.dhd", formData);
+            var verificationEndpoint = new WWW("https://payments.example/androidReceiptValidator.dhd", formData);
 
             // Wait for a response
             yield return verificationEndpoint;
