@@ -74,7 +74,7 @@ public class LobbyCarousel : MonoBehaviour
         }
         // This card is kept aside in m_InitialMachineBanner rather than added to Cards.
         // StartCarousel only moves it to the front if Populate produced a card for the same
-        // machine.
+        // machine, and destroys it otherwise.
         GameObject instance = Util.InstantiateOnParent(carouselPrefab, ScrollArea.contentContainer.transform);
         if (instance == null) {
             return;
@@ -246,8 +246,8 @@ public class LobbyCarousel : MonoBehaviour
                     continue;
                 }
 
-                // The last Machine card that passes validation overwrites this value. The stored
-                // Name is later compared in StartCarousel.
+                // The last Machine card that passes validation overwrites this value. The next
+                // scene's Start builds its banner from it.
                 s_LastMachineInCarousel = new LobbyCarouselBannerDataObj();
                 s_LastMachineInCarousel.Name = itemName;
                 s_LastMachineInCarousel.Image = imageURL;
@@ -407,12 +407,16 @@ public class LobbyCarousel : MonoBehaviour
                     // already made. This keeps the remembered machine first without showing it
                     // twice. The loop breaks right after the list changes, because changing the
                     // list during foreach would throw.
-                    if (possibleMachineCard != null && possibleMachineCard.machineName == s_LastMachineInCarousel.Name) {
+                    if (possibleMachineCard != null && possibleMachineCard.machineName == m_InitialMachineBanner.GetComponent<MachineCarouselLogic>().machineName) {
                         Cards.Remove(card);
                         Destroy(card);
                         Cards.Insert(0, m_InitialMachineBanner);
                         break;
                     }
+                }
+                // A remembered machine that no card shows any more is not shown either.
+                if (!Cards.Contains(m_InitialMachineBanner)) {
+                    Destroy(m_InitialMachineBanner);
                 }
             }
 

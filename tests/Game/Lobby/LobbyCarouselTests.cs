@@ -36,12 +36,13 @@ namespace Game.Tests.Game.Lobby
         }
 
         [Fact]
-        public void CarouselBuildsPagesFromItemsWhoseConditionsHold()
+        public void CarouselBuildsPagesFromItemsWhoseConditionsHoldAndDropsARememberedMachineWithoutACard()
         {
+            // The shipped carousel's machine, Diamonds, is remembered: the scene opens with its banner.
             OpenLobby();
             LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
             {
-                Item("Machine", "MachineBanner", Data(("ImageURL", Image), ("MachineName", "Diamonds"), ("FriendlyName", "Diamond Rush"))),
+                Item("Machine", "MachineBanner", Data(("ImageURL", Image), ("MachineName", "Cherries"), ("FriendlyName", "Cherry Charm"))),
                 Item("Machine", "MachineBanner", Data(("ImageURL", Image), ("MachineName", "Treasure"), ("FriendlyName", "Treasure Cove"))),
                 Item("Purchase", "PurchaseBanner", Data(("ImageURL", Image), ("PackageName", "credits_499"))),
                 Item("Sales", "SaleBanner", Data(("ImageURL", Image))),
@@ -61,7 +62,7 @@ namespace Game.Tests.Game.Lobby
             Transform pages = Runtime.Find("Pages").transform;
             Assert.Equal(expected.Select(n => n + "(Clone)").OrderBy(n => n),
                 Enumerable.Range(0, pages.childCount).Select(i => pages.GetChild(i).name).OrderBy(n => n));
-            Assert.Equal("Diamonds", UnityEngine.Object.FindObjectOfType<MachineCarouselLogic>().machineName);
+            Assert.Equal("Cherries", UnityEngine.Object.FindObjectOfType<MachineCarouselLogic>().machineName);
             Assert.Equal("credits_499", UnityEngine.Object.FindObjectOfType<PurchaseCarouselLogic>().PurchasePackage.Name);
             Assert.Contains("Image  \"sprite: Image\"", Shown("Image"));
         }
