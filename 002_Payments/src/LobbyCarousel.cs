@@ -512,11 +512,12 @@ public class LobbyCarousel : MonoBehaviour
     /// Moves the first card to the end, then shifts every card and the container by one Spacing.
     /// The visible card stays in place, and the current page index stays small however many times
     /// the carousel loops. For example, with 3 cards at 0, 18 and 36, card 0 moves to 54, then
-    /// everything shifts to 0, 18 and 36 with the container moved +18.
+    /// everything shifts to 0, 18 and 36 with the container moved +18. After a wrap back to page 0
+    /// the first card is the one shown, so nothing moves.
     /// </summary>
     void LoopCarousel() {
         IsScrolling = false;
-        if (Cards.Count > 1) 
+        if (Cards.Count > 1 && ScrollArea.contentContainer.transform.localPosition.x < 0) 
         {
             // Move the first card to the end
             Cards[0].transform.localPosition = new Vector3(ScrollArea.ContentLength, Cards[0].transform.localPosition.y, Cards[0].transform.localPosition.z);

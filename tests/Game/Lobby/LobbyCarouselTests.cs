@@ -67,8 +67,10 @@ namespace Game.Tests.Game.Lobby
             Assert.Contains("Image  \"sprite: Image\"", Shown("Image"));
         }
 
-        [Fact]
-        public void CarouselPagesAdvanceByThemselvesAndLoop()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CarouselPagesAdvanceByThemselvesAndLoop(bool fromTheLastPage)
         {
             OpenLobby();
             LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
@@ -83,6 +85,12 @@ namespace Game.Tests.Game.Lobby
             GameObject next = banners.Single(b => b != shown);
             Assert.Equal(18f, next.transform.localPosition.x);
             Assert.False(next.GetComponent<BoxCollider>().enabled);
+            if (fromTheLastPage)
+            {
+                // Dragged to the last page, the carousel wraps to the first, which stays in view.
+                Runtime.Find("Pages").transform.localPosition = new Vector3(-18f, 0f, 0f);
+                (shown, next) = (next, shown);
+            }
 
             Runtime.RunFor(12.5f);
             Assert.Equal(0f, Runtime.Find("Pages").transform.localPosition.x);
