@@ -127,10 +127,12 @@ public class LobbyCarousel : MonoBehaviour
             yield break;
         }
 
-        // Destroy old carousel cards
+        // Destroy old carousel cards, but keep the scene's InitialBanner for the next carousel
         if (Cards != null) {
             foreach (var card in Cards) {
-                Destroy(card);
+                if (card != InitialBanner) {
+                    Destroy(card);
+                }
             }
         }
 
