@@ -45,10 +45,9 @@ public class LobbyCarouselManager {
 
             var carouselItem = new LobbyCarouselItem();
 
-            // This read is outside the try block, so an entry with no "Type" key or a
-            // non-dictionary entry throws and stops parsing.
-            var carouselTypeString = carouselItemDict["Type"] as string;
+            string carouselTypeString = null;
             try {
+                carouselTypeString = carouselItemDict["Type"] as string;
                 CarouselType type = (CarouselType)Enum.Parse(typeof(CarouselType), carouselTypeString);
                 carouselItem.CarouselType = type;
 

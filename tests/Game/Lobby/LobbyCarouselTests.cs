@@ -15,12 +15,14 @@ namespace Game.Tests.Game.Lobby
         private const string Image = "file://Data/Carousel/Sale.png";
 
         [Fact]
-        public void ParseLobbyCarouselSkipsUnknownTypesAndReadsConditions()
+        public void ParseLobbyCarouselSkipsUnknownTypesAndBadEntriesAndReadsConditions()
         {
             string log = GameTestSupport.Logged(() => LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
             {
                 Item("Machine", "MachineBanner", Data(("MachineName", "Cherries")), MinLevel(5)),
                 Item("Jackpot", "JackpotBanner", Data()),
+                Data(("Prefab", "NextLevelBanner")),
+                "RateApp",
                 Item("CrossPromo", "CrossPromoBanner", Data()),
             }));
 
