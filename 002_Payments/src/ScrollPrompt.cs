@@ -16,6 +16,7 @@ public class ScrollPrompt : MonoBehaviour
 	void Start () 
     {
         startPos = this.transform.localPosition;
+        Area.OnPageLanded += Area_OnPageLanded;
         if(pageNumber == 0)
         {
             Activate();

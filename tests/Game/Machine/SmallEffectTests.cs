@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.Game.GameTestSupport;
@@ -51,20 +52,22 @@ namespace Game.Tests.Game.Machine
             Assert.Contains("without a tk2dSprite or tk2dTextMesh:  /Panel /Label", Logged(() => label.AddComponent<VFX_FadeIn>()));
         }
 
-        private static ScrollPrompt Prompt(int page)
+        private static ScrollPrompt Prompt(int page, tk2dUIScrollableArea area)
         {
             var go = new GameObject("Prompt");
             go.AddComponent<tk2dSprite>();
             ScrollPrompt prompt = go.AddComponent<ScrollPrompt>();
             prompt.pageNumber = page;
+            prompt.Area = area;
             return prompt;
         }
 
         [Fact]
-        public void TheScrollPromptBobsOnPageZeroIsHiddenOnOthersAndActivateAndDeactivateSwitchIt()
+        public void TheScrollPromptBobsOnPageZeroIsHiddenOnOthersAndActivateDeactivateAndPageLandingsSwitchIt()
         {
             GameTestSupport.Start();
-            ScrollPrompt first = Prompt(0), second = Prompt(1);
+            var area = new GameObject("Area").AddComponent<tk2dUIScrollableArea>();
+            ScrollPrompt first = Prompt(0, area), second = Prompt(1, area);
             Runtime.RunFor(1.05f);
             Assert.Equal((1f, new Vector3(0, -5, 0)), (first.GetComponent<tk2dSprite>().color.a, first.transform.localPosition));
             Assert.Equal((0f, Vector3.zero), (second.GetComponent<tk2dSprite>().color.a, second.transform.localPosition));
@@ -74,6 +77,11 @@ namespace Game.Tests.Game.Machine
             Assert.Equal((0f, 1f), (first.GetComponent<tk2dSprite>().color.a, second.GetComponent<tk2dSprite>().color.a));
             Runtime.RunFor(1.05f);
             Assert.Equal(new Vector3(0, -5, 0), second.transform.localPosition);
+
+            // The area lands on page 0, as a scroll does.
+            var landed = (System.Action<int>)typeof(tk2dUIScrollableArea).GetField("OnPageLanded", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(area);
+            landed(0);
+            Assert.Equal((1f, 0f), (first.GetComponent<tk2dSprite>().color.a, second.GetComponent<tk2dSprite>().color.a));
         }
 
         private static AudioSource Trigger(string key, float probability, bool oncePerSession)
