@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 public static class CollectionEx
@@ -15,13 +14,5 @@ public static class CollectionEx
 			list[i] = list[j];
 			list[j] = temp;
 		}
-	}
-
-	/// <summary>
-	/// The index of the first element that matches, or -1.
-	/// </summary>
-	public static int FindIndex<T>(this T[] array, Predicate<T> match)
-	{
-		return Array.FindIndex(array, match);
 	}
 }

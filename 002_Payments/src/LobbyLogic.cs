@@ -243,7 +243,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 		var bundlesSortedByLevel = UserManager.Instance.User.LastBundleConfig.Bundles.FindAll(delegate(BundleDescription b)
 		{
 			return LobbyCardData.GetSpriteIdByName(b.Name, -1) != -1 && b.Lobby > 0;
-		}).OrderBy(b => b.Level).ToArray();
+		}).OrderBy(b => b.Level).ToList();
 
 		var curLobby = UserManager.Instance.User.LastBundleConfig.GetLobbyConfig(lobbyLevel);
 
@@ -267,7 +267,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 		if (lastIndex < 0)
 		{
 			// No next lobby in the config, so the map runs to the highest kept bundle.
-			lastIndex = bundlesSortedByLevel.Length-1;
+			lastIndex = bundlesSortedByLevel.Count-1;
 		}
 
 		var firstLevel = bundlesSortedByLevel[firstIndex].Level;
