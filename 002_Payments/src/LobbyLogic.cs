@@ -483,7 +483,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 			// Don't do anything as there isn't a LastLobby
 			return;
 		}
-		if (Loader != null)
+		if (Loader != null || LoadingLobby)
 		{
 			// Don't let the user click this button if we're in the middle of loading the lobby
 			return;
