@@ -98,7 +98,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 
 		if (Music != null)
 		{
-			Music.volume = (UserManager.Instance.User.MuteMusic) ? 0f : 1f;
+			Music.volume = (UserManager.Instance.User.MuteMusic || Application.platform == RuntimePlatform.WebGLPlayer) ? 0f : 1f;
 		}
 
 
@@ -432,6 +432,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 
 		this.LevelUI.Exp = UserManager.Instance.User.Exp;
 		UI.OnDialogBlockComplete += UI_OnDialogBlockComplete;
+		UI.OnRewardRedeemed += UI_OnRewardRedeemed;
 
 		// Since we can scroll to closer to the middle, make work the scroll logic
 		var bundlesInLobby = UserManager.Instance.User.LastBundleConfig.Bundles;
