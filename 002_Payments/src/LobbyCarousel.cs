@@ -74,7 +74,7 @@ public class LobbyCarousel : MonoBehaviour
         }
         // This card is kept aside in m_InitialMachineBanner rather than added to Cards.
         // StartCarousel only moves it to the front if Populate produced a card for the same
-        // machine.
+        // machine, and destroys it otherwise.
         GameObject instance = Util.InstantiateOnParent(carouselPrefab, ScrollArea.contentContainer.transform);
         if (instance == null) {
             return;
@@ -127,10 +127,12 @@ public class LobbyCarousel : MonoBehaviour
             yield break;
         }
 
-        // Destroy old carousel cards
+        // Destroy old carousel cards, but keep the scene's InitialBanner for the next carousel
         if (Cards != null) {
             foreach (var card in Cards) {
-                Destroy(card);
+                if (card != InitialBanner) {
+                    Destroy(card);
+                }
             }
         }
 
@@ -246,8 +248,8 @@ public class LobbyCarousel : MonoBehaviour
                     continue;
                 }
 
-                // The last Machine card that passes validation overwrites this value. The stored
-                // Name is later compared in StartCarousel.
+                // The last Machine card that passes validation overwrites this value. The next
+                // scene's Start builds its banner from it.
                 s_LastMachineInCarousel = new LobbyCarouselBannerDataObj();
                 s_LastMachineInCarousel.Name = itemName;
                 s_LastMachineInCarousel.Image = imageURL;
@@ -407,12 +409,16 @@ public class LobbyCarousel : MonoBehaviour
                     // already made. This keeps the remembered machine first without showing it
                     // twice. The loop breaks right after the list changes, because changing the
                     // list during foreach would throw.
-                    if (possibleMachineCard != null && possibleMachineCard.machineName == s_LastMachineInCarousel.Name) {
+                    if (possibleMachineCard != null && possibleMachineCard.machineName == m_InitialMachineBanner.GetComponent<MachineCarouselLogic>().machineName) {
                         Cards.Remove(card);
                         Destroy(card);
                         Cards.Insert(0, m_InitialMachineBanner);
                         break;
                     }
+                }
+                // A remembered machine that no card shows any more is not shown either.
+                if (!Cards.Contains(m_InitialMachineBanner)) {
+                    Destroy(m_InitialMachineBanner);
                 }
             }
 
@@ -508,11 +514,12 @@ public class LobbyCarousel : MonoBehaviour
     /// Moves the first card to the end, then shifts every card and the container by one Spacing.
     /// The visible card stays in place, and the current page index stays small however many times
     /// the carousel loops. For example, with 3 cards at 0, 18 and 36, card 0 moves to 54, then
-    /// everything shifts to 0, 18 and 36 with the container moved +18.
+    /// everything shifts to 0, 18 and 36 with the container moved +18. After a wrap back to page 0
+    /// the first card is the one shown, so nothing moves.
     /// </summary>
     void LoopCarousel() {
         IsScrolling = false;
-        if (Cards.Count > 1) 
+        if (Cards.Count > 1 && ScrollArea.contentContainer.transform.localPosition.x < 0) 
         {
             // Move the first card to the end
             Cards[0].transform.localPosition = new Vector3(ScrollArea.ContentLength, Cards[0].transform.localPosition.y, Cards[0].transform.localPosition.z);

@@ -98,7 +98,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 
 		if (Music != null)
 		{
-			Music.volume = (UserManager.Instance.User.MuteMusic) ? 0f : 1f;
+			Music.volume = (UserManager.Instance.User.MuteMusic || Application.platform == RuntimePlatform.WebGLPlayer) ? 0f : 1f;
 		}
 
 
@@ -243,7 +243,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 		var bundlesSortedByLevel = UserManager.Instance.User.LastBundleConfig.Bundles.FindAll(delegate(BundleDescription b)
 		{
 			return LobbyCardData.GetSpriteIdByName(b.Name, -1) != -1 && b.Lobby > 0;
-		}).OrderBy(b => b.Level).ToArray();
+		}).OrderBy(b => b.Level).ToList();
 
 		var curLobby = UserManager.Instance.User.LastBundleConfig.GetLobbyConfig(lobbyLevel);
 
@@ -267,7 +267,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 		if (lastIndex < 0)
 		{
 			// No next lobby in the config, so the map runs to the highest kept bundle.
-			lastIndex = bundlesSortedByLevel.Length-1;
+			lastIndex = bundlesSortedByLevel.Count-1;
 		}
 
 		var firstLevel = bundlesSortedByLevel[firstIndex].Level;
@@ -432,6 +432,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 
 		this.LevelUI.Exp = UserManager.Instance.User.Exp;
 		UI.OnDialogBlockComplete += UI_OnDialogBlockComplete;
+		UI.OnRewardRedeemed += UI_OnRewardRedeemed;
 
 		// Since we can scroll to closer to the middle, make work the scroll logic
 		var bundlesInLobby = UserManager.Instance.User.LastBundleConfig.Bundles;
@@ -483,7 +484,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 			// Don't do anything as there isn't a LastLobby
 			return;
 		}
-		if (Loader != null)
+		if (Loader != null || LoadingLobby)
 		{
 			// Don't let the user click this button if we're in the middle of loading the lobby
 			return;

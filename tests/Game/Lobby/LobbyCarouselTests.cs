@@ -15,12 +15,14 @@ namespace Game.Tests.Game.Lobby
         private const string Image = "file://Data/Carousel/Sale.png";
 
         [Fact]
-        public void ParseLobbyCarouselSkipsUnknownTypesAndReadsConditions()
+        public void ParseLobbyCarouselSkipsUnknownTypesAndBadEntriesAndReadsConditions()
         {
             string log = GameTestSupport.Logged(() => LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
             {
                 Item("Machine", "MachineBanner", Data(("MachineName", "Cherries")), MinLevel(5)),
                 Item("Jackpot", "JackpotBanner", Data()),
+                Data(("Prefab", "NextLevelBanner")),
+                "RateApp",
                 Item("CrossPromo", "CrossPromoBanner", Data()),
             }));
 
@@ -36,12 +38,13 @@ namespace Game.Tests.Game.Lobby
         }
 
         [Fact]
-        public void CarouselBuildsPagesFromItemsWhoseConditionsHold()
+        public void CarouselBuildsPagesFromItemsWhoseConditionsHoldAndDropsARememberedMachineWithoutACard()
         {
+            // The shipped carousel's machine, Diamonds, is remembered: the scene opens with its banner.
             OpenLobby();
             LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
             {
-                Item("Machine", "MachineBanner", Data(("ImageURL", Image), ("MachineName", "Diamonds"), ("FriendlyName", "Diamond Rush"))),
+                Item("Machine", "MachineBanner", Data(("ImageURL", Image), ("MachineName", "Cherries"), ("FriendlyName", "Cherry Charm"))),
                 Item("Machine", "MachineBanner", Data(("ImageURL", Image), ("MachineName", "Treasure"), ("FriendlyName", "Treasure Cove"))),
                 Item("Purchase", "PurchaseBanner", Data(("ImageURL", Image), ("PackageName", "credits_499"))),
                 Item("Sales", "SaleBanner", Data(("ImageURL", Image))),
@@ -61,13 +64,15 @@ namespace Game.Tests.Game.Lobby
             Transform pages = Runtime.Find("Pages").transform;
             Assert.Equal(expected.Select(n => n + "(Clone)").OrderBy(n => n),
                 Enumerable.Range(0, pages.childCount).Select(i => pages.GetChild(i).name).OrderBy(n => n));
-            Assert.Equal("Diamonds", UnityEngine.Object.FindObjectOfType<MachineCarouselLogic>().machineName);
+            Assert.Equal("Cherries", UnityEngine.Object.FindObjectOfType<MachineCarouselLogic>().machineName);
             Assert.Equal("credits_499", UnityEngine.Object.FindObjectOfType<PurchaseCarouselLogic>().PurchasePackage.Name);
             Assert.Contains("Image  \"sprite: Image\"", Shown("Image"));
         }
 
-        [Fact]
-        public void CarouselPagesAdvanceByThemselvesAndLoop()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CarouselPagesAdvanceByThemselvesAndLoop(bool fromTheLastPage)
         {
             OpenLobby();
             LobbyCarouselManager.Instance.ParseLobbyCarousel(new List<object>
@@ -82,6 +87,12 @@ namespace Game.Tests.Game.Lobby
             GameObject next = banners.Single(b => b != shown);
             Assert.Equal(18f, next.transform.localPosition.x);
             Assert.False(next.GetComponent<BoxCollider>().enabled);
+            if (fromTheLastPage)
+            {
+                // Dragged to the last page, the carousel wraps to the first, which stays in view.
+                Runtime.Find("Pages").transform.localPosition = new Vector3(-18f, 0f, 0f);
+                (shown, next) = (next, shown);
+            }
 
             Runtime.RunFor(12.5f);
             Assert.Equal(0f, Runtime.Find("Pages").transform.localPosition.x);
