@@ -74,7 +74,11 @@ public class RemoteConfig
 		CancelWebLoad = false;
 		using (WWW request = new WWW(CONFIG_URL))
 		{
-			yield return request;
+			// Polled, so that a timeout's cancel also ends a load that never answers.
+			while (!request.isDone && !CancelWebLoad)
+			{
+				yield return null;
+			}
 
 			if (CancelWebLoad)
 			{

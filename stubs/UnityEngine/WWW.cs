@@ -45,6 +45,12 @@ namespace UnityEngine
             get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); }
         }
 
+        // The request is answered (or failed) as it is made.
+        public bool isDone
+        {
+            get { return true; }
+        }
+
         public float progress
         {
             get { return 1f; }
