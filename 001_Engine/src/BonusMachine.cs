@@ -12,18 +12,18 @@ namespace Engine
 
         private BonusBaseConfig config;
 
-        protected Random dk;
+        protected Random Rand;
 
         public BonusMachine(BonusBaseConfig bonusConfig)
         {
             config = bonusConfig;
             // Seeded from one shared Random, as SlotMachine does, so machines made together differ.
-            dk = new Random(RandSeed.Next());
+            Rand = new Random(RandSeed.Next());
         }
 
         protected double NextDouble(LCG prng)
         {
-            return prng != null ? prng.NextDouble() : dk.NextDouble();
+            return prng != null ? prng.NextDouble() : Rand.NextDouble();
         }
 
         public virtual bool CanSpin(double bet, User user)

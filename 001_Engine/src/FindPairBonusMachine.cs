@@ -26,7 +26,7 @@ namespace Engine
 		{
 			// Pick count lies in MinimumPicks up to PossibleResults.Count - 1; e.g. minimum 3 with
 			// 6 results gives 3 to 5.
-			int picks = config.MinimumPicks + (int)Math.Floor((NextDouble(prng) * Convert.ToDouble(config.PossibleResults.Count - config.MinimumPicks)));
+			int picks = config.MinimumPicks + (int)Math.Floor(NextDouble(prng) * (config.PossibleResults.Count - config.MinimumPicks));
 
 			Queue<GraphicAndResource> Winnings = new Queue<GraphicAndResource>();
 			NonWinnings = new Queue<GraphicAndResource>();
@@ -79,7 +79,7 @@ namespace Engine
 
 			for (int i = 0; i < numberOfNonWinners; ++i)
 			{
-				FindPairResult r = otherGraphics[dk.Next(otherGraphics.Count)];
+				FindPairResult r = otherGraphics[Rand.Next(otherGraphics.Count)];
 				tempWinnings.Add(r);
 				NonWinnings.Enqueue(new GraphicAndResource() { Graphic = r.Graphic, Name = r.UnscaledWin.Name, Count = r.UnscaledWin.Count * betAmount });
 				// Removing both copies keeps any non-winner from appearing twice, which would show
@@ -90,7 +90,7 @@ namespace Engine
 			// Whatever was not picked is queued in random order as the unrevealed options.
 			while (otherGraphics.Count > 0)
 			{
-				int index = dk.Next(otherGraphics.Count);
+				int index = Rand.Next(otherGraphics.Count);
 				FindPairResult r = otherGraphics[index];
 				NonWinnings.Enqueue(new GraphicAndResource() { Graphic = r.Graphic, Name = r.UnscaledWin.Name, Count = r.UnscaledWin.Count * betAmount });
 				otherGraphics.RemoveAt(index);
@@ -103,7 +103,7 @@ namespace Engine
 			// queued after, so the pair is completed on the last pick.
 			while (tempWinnings.Count > 0)
 			{
-				int index = dk.Next(tempWinnings.Count);
+				int index = Rand.Next(tempWinnings.Count);
 				FindPairResult r = tempWinnings[index];
 				Winnings.Enqueue(new GraphicAndResource() { Graphic = r.Graphic, Name = r.UnscaledWin.Name, Count = r.UnscaledWin.Count * betAmount });
 				tempWinnings.RemoveAt(index);

@@ -196,7 +196,7 @@ namespace Engine
 
                 // Rows never reached are shuffled in full and shown as non-winnings. Their scaled
                 // counts are not rounded, unlike wins.
-                listPool.Shuffle(dk);
+                listPool.Shuffle(Rand);
 
                 foreach(PyramidProgressiveResult psel in listPool)
                 {
@@ -236,7 +236,7 @@ namespace Engine
 
         private void SuffleRemainingRow(List<PyramidProgressiveResult> Pool, ref Queue<Resource> NonWinnings, double betAmount)
         {
-            Pool.Shuffle(dk);
+            Pool.Shuffle(Rand);
 
             foreach (PyramidProgressiveResult psel in Pool)
             {

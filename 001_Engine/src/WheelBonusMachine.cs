@@ -204,7 +204,7 @@ namespace Engine
             if (withinReach.Count > 0)
             {
                 // One candidate is taken and marked inactive, so no position pays twice in a run.
-                WheelGamePosition returningPositions = withinReach[dk.Next(withinReach.Count)];
+                WheelGamePosition returningPositions = withinReach[Rand.Next(withinReach.Count)];
                 returningPositions.Active = false;
 
                 int steps = 0;
