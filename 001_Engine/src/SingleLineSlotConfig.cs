@@ -30,15 +30,15 @@ namespace Engine
             MinBet = 10;
             ReelCount = 3;
             VisibleSymbolsPerReel = 5;
-            SpinningSpeed = (float)1.2 * (10.0f);
+            SpinningSpeed = 1.2f * 10.0f;
             SpinTimeBeforeFirstStop = 0.4f;
-            SpinTimeBetweenEachStop = (float)0.375;
-            AccelerationTime = (float)0.05;
-            DecelerationTime = (float)1.0;
+            SpinTimeBetweenEachStop = 0.375f;
+            AccelerationTime = 0.05f;
+            DecelerationTime = 1.0f;
             ScalingBet = true;
             symbolBG = new List<string>();
-            AnticiationSpinTimeBetweenEachStop = (float)1.1;
-            AnticipationDecelerationTime = (float)2.0;
+            AnticiationSpinTimeBetweenEachStop = 1.1f;
+            AnticipationDecelerationTime = 2.0f;
             AnticipationSpinningSpeed = 18f;
             SpinSound = "SpinningLoop";
             StopSound = "StopClick";
@@ -319,7 +319,7 @@ namespace Engine
                 double shiftSum = 0;
                 // Only positive entries in the first four buckets count. Example: 0.2 and 0.1
                 // leave 0.7 for index 4.
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < (int)ShiftChance.DontCare; i++)
                 {
                     if (shiftChances[i] > 0)
                         shiftSum += shiftChances[i];
@@ -328,7 +328,7 @@ namespace Engine
                     throw new Exception("Sum for shift chance on loss " + symbol + " is " + shiftSum.ToString("P6") + " which is greater than 100%");
 
                 // Index 4 always ends up holding the remainder, replacing any value read into it.
-                shiftChances[4] = 1.0f - shiftSum;
+                shiftChances[(int)ShiftChance.DontCare] = 1.0f - shiftSum;
 
                 var wildChances = new List<WildPayout>();
 
@@ -538,7 +538,7 @@ namespace Engine
                 double sum = 0;
                 // Same rule as on the Loss tab: positive entries in the first four buckets may
                 // total at most 1, and index 4 receives the remainder.
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < (int)ShiftChance.DontCare; i++)
                 {
                     if (parsedConfig.ShiftBuckets[i] > 0)
                         sum += parsedConfig.ShiftBuckets[i];
@@ -546,7 +546,7 @@ namespace Engine
                 if (sum > 1.0f)
                     throw new Exception("Sum for shift chance on payout " + parsedConfig.Payout.ToString() + " is " + sum.ToString("P6") + " which is greater than 100%");
 
-                parsedConfig.ShiftBuckets[4] = 1.0f - sum;
+                parsedConfig.ShiftBuckets[(int)ShiftChance.DontCare] = 1.0f - sum;
                 // check for hype chance
                 parsedConfig.HypeChance = new Dictionary<HypeType, double>();
                 foreach (var ht in HypeTypeHelper.AllTypes())

@@ -314,7 +314,7 @@ namespace Engine
 
                         // wild burst
                         case "WildBurstOptions":
-                            this.PopululateBurstOptions(excelReader, variant);
+                            this.PopulateBurstOptions(excelReader, variant);
                             break;
                         case "WildBurstShape":
                             PopulateWildBurstShape(excelReader, variant);
@@ -408,7 +408,7 @@ namespace Engine
         }
 
 
-        private void PopululateBurstOptions(IExcelDataReader excelReader, int variant)
+        private void PopulateBurstOptions(IExcelDataReader excelReader, int variant)
         {
             List<WildBurstOption> options = new List<WildBurstOption>();
 
@@ -947,16 +947,15 @@ namespace Engine
 
                 mysteryConfigs.Add(mysteryConfig);
 
-                // Despite the name row, this index walks the columns: each filled cell after
-                // column 0 is a substitute symbol.
-                for (int row = 1; row < excelReader.FieldCount; row++)
+                // Each filled cell after column 0 is a substitute symbol.
+                for (int column = 1; column < excelReader.FieldCount; column++)
                 {
-                    if (excelReader.IsDBNull(row))
+                    if (excelReader.IsDBNull(column))
                     {
                         continue;
                     }
 
-                    symbolName = excelReader.GetString(row);
+                    symbolName = excelReader.GetString(column);
 
                     if (SymbolVariants.Current.FirstOrDefault(s => s.Name == symbolName) != null)
                     {
@@ -1960,19 +1959,18 @@ namespace Engine
                 List<int> minHitCounts = new List<int>();
 
                 // Jackpots come in pairs starting at column 4. The first cell of each pair is the
-                // minimum hit count and the second is the multiplier, despite the names of the
-                // index variables.
+                // minimum hit count and the second is the multiplier.
                 for (int i = 0; i < numJackpots; i++)
                 {
-                    int jackpotMultIndex = (i * 2) + 4;
-                    int hitCountIndex = jackpotMultIndex + 1;
-                    if (excelReader.IsDBNull(jackpotMultIndex) || excelReader.IsDBNull(hitCountIndex))
+                    int hitCountIndex = (i * 2) + 4;
+                    int multiplierIndex = hitCountIndex + 1;
+                    if (excelReader.IsDBNull(hitCountIndex) || excelReader.IsDBNull(multiplierIndex))
                     {
                         throw new NullReferenceException($"You've specified {numJackpots}# of jackpots but there needs to be a jackpots count and a jackpot multiplier after each one, in that order.");
                     }
 
-                    minHitCounts.Add(excelReader.GetInt32(jackpotMultIndex));
-                    multipliers.Add(excelReader.GetDouble(hitCountIndex));
+                    minHitCounts.Add(excelReader.GetInt32(hitCountIndex));
+                    multipliers.Add(excelReader.GetDouble(multiplierIndex));
                 }
 
                 multiScatterJackpotConfigs.Add(new MultiScatterJackpotConfig(machineName, unlockMulti, jpMultipliersCanStack, multipliers, minHitCounts));
