@@ -79,7 +79,7 @@ namespace Engine
             //Remove anything on freespins
             foreach (Buff b in ActiveBuffs)
             {
-                if (b is MultiplierBuff && ((MultiplierBuff)b).TargetMachine == machineName && ((MultiplierBuff)b).TargetMachineType == Engine.MachineConfig.MACHINE_TYPE_FREE_SPIN)
+                if (b is MultiplierBuff && b.TargetMachine == machineName && b.TargetMachineType == Engine.MachineConfig.MACHINE_TYPE_FREE_SPIN)
                 {
                     if (OnBuffRemoved != null)
                         OnBuffRemoved(b);
@@ -87,7 +87,7 @@ namespace Engine
             }
             // The same free-spin multipliers were reported as removed above, so listeners hear
             // about each removal once before the list is pruned.
-            ActiveBuffs.RemoveAll(b => (b is MultiplierBuff && ((MultiplierBuff)b).TargetMachine == machineName && ((MultiplierBuff)b).TargetMachineType == "FreeSpin"));
+            ActiveBuffs.RemoveAll(b => (b is MultiplierBuff && b.TargetMachine == machineName && b.TargetMachineType == "FreeSpin"));
 
             // This uses a fresh Random rather than the instance one, so these rolls do not affect
             // the reel sequence.
@@ -353,14 +353,14 @@ namespace Engine
                 Symbol baseSymbol = null;
                 var currentReel = superSymbol.SymbolWeights[pickedReel];
                 int totalWeight = currentReel.GetTotalStops();
-                int rando = this.Rand.Next(0, totalWeight);
+                int symbolRoll = this.Rand.Next(0, totalWeight);
 
                 int sum = 0;
                 for (int i = 0; i < currentReel.Count; ++i)
                 {
                     int weightAmount = currentReel[i].BaseWeight;
                     sum += weightAmount;
-                    if (rando < sum)
+                    if (symbolRoll < sum)
                     {
                         baseSymbol = currentReel[i].Symbol;
                         break;
@@ -509,7 +509,7 @@ namespace Engine
                 int size = int.Parse(splitData[1]);
                 int startReel = int.Parse(splitData[2]);
                 int startRow = int.Parse(splitData[3]);
-                bool placeCollidingTease = int.Parse(splitData[4]) == 1 ? true : false;
+                bool placeCollidingTease = int.Parse(splitData[4]) == 1;
 
                 Symbol forcedSymbol = symbols.Find(s => (s.Name == symbolName));
                 Symbol trueSymbol = symbols.Find(s => (s.Name == trueSymbolName));

@@ -22,9 +22,7 @@ namespace Engine
 
         List<PreFSWheelResult> GetResults(User user, double betAmount, int numRolls, bool retrigger, List<PreFSWheelResult> eliminatedResults)
         {
-            List<PreFSWheelResult> results = RollForResults(numRolls, retrigger, eliminatedResults);
-
-            return results;
+            return RollForResults(numRolls, retrigger, eliminatedResults);
         }
 
         List<PreFSWheelResult> RollForResults(int numRolls, bool retrigger, List<PreFSWheelResult> eliminatedResults)

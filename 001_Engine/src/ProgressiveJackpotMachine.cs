@@ -27,7 +27,6 @@ namespace Engine
 
                 if(jackpotName != null)
                 {
-                    WinningProgressiveJackpot retWin = null;
                     long cap = 0;
                     double jackpotAmount = 0;
                     double moneyMultiplier = 1;
@@ -61,8 +60,7 @@ namespace Engine
                                 moneyMultiplier = 1;
                         }
 
-                        retWin = new WinningProgressiveJackpot(jackpotAmount, jackpotName, moneyMultiplier);
-                        return retWin;
+                        return new WinningProgressiveJackpot(jackpotAmount, jackpotName, moneyMultiplier);
                     }
                     else
                     {
@@ -80,28 +78,28 @@ namespace Engine
         /// </summary>
         private string RollForJackpotChanceWin(ProgressiveJackpotConfig jackpotConfig, Random rand)
         {
-            double retVar = rand.NextDouble();
+            double roll = rand.NextDouble();
 
             //Grand
-            if (retVar < jackpotConfig.GrandWinChance)
+            if (roll < jackpotConfig.GrandWinChance)
             {
                 return "GrandJackpot";
 
             }
 
             //Major
-            retVar -= jackpotConfig.GrandWinChance;
+            roll -= jackpotConfig.GrandWinChance;
 
-            if (retVar < jackpotConfig.MajorWinChance)
+            if (roll < jackpotConfig.MajorWinChance)
             {
                 return "MajorJackpot";
 
             }
 
             //Mini
-            retVar -= jackpotConfig.MajorWinChance;
+            roll -= jackpotConfig.MajorWinChance;
 
-            if (retVar < jackpotConfig.MiniWinChance)
+            if (roll < jackpotConfig.MiniWinChance)
             {
                 return "MiniJackpot";
             }

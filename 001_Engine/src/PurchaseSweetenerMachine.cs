@@ -32,15 +32,11 @@ namespace Engine
 
         public PurchaseSweetenerReward Spin(User user)
         {
-            PurchaseSweetenerReward result = null;
-
             // The unit is deducted without checking CanSpin first, so callers must check CanSpin
             // beforehand.
             user.UpdateResource(new Resource() { Name = Config.BetResourceName, Count = -1 });
 
-            result = Machine.GetResult();
-
-            return result;
+            return Machine.GetResult();
         }
     }
 }

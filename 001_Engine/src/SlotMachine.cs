@@ -189,7 +189,6 @@ namespace Engine
 
             List<Engine.Config.Achievement> allAchievements = GameConfig.Instance.GetActiveAchievements(user);
 
-            int reelNumber = 0;
             List<int> reelPositions = new List<int>();
             List<int> reelShiftAmounts = new List<int>();
             WeightedResultString result = null;
@@ -317,7 +316,6 @@ namespace Engine
                 }
 
                 visibleSymbols.Add(reelSymbols);
-                reelNumber++;
             }
 
             if (!string.IsNullOrEmpty(this.Config.StickyPattern) && config.StickyPattern == "Wilds")
@@ -1117,7 +1115,7 @@ namespace Engine
                 }
 
                 // Check for any new Achievements completed from previous game, flag for next one!
-                List<Engine.Config.Achievement> newBuffs = new List<Engine.Config.Achievement>();
+                List<Engine.Config.Achievement> completedAchievements = new List<Engine.Config.Achievement>();
 
                 // The group reward check uses only the group of the first achievement completed
                 // this spin.
@@ -1127,17 +1125,17 @@ namespace Engine
                 {
                     if (!user.Resources.ContainsKey(ach.GetCompletionKey()) && (user.GetResource(ach.GetResourceKey())).Count >= ach.Count)
                     {
-                        newBuffs.Add(ach);
+                        completedAchievements.Add(ach);
                         ach.Complete(user);
                     }
                 }
 
-                spin.Result.CompletedAchievements = newBuffs;
+                spin.Result.CompletedAchievements = completedAchievements;
 
                 // THIS CHECK MUST HAPPEN AFTER ALL ACHIEVEMENT BUFFS ARE GRANTED
-                if (newBuffs.Count > 0)
+                if (completedAchievements.Count > 0)
                 {
-                    groupId = newBuffs[0].Group;
+                    groupId = completedAchievements[0].Group;
 
                     string groupCompletionKey = Engine.Config.Achievement.GetGroupCompletionKey(groupId);
                     Engine.Config.Achievement[] remainingGroupAchievements = GameConfig.Instance.GetActiveAchievements(user, groupId).ToArray();

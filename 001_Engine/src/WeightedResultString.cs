@@ -23,8 +23,7 @@ namespace Engine
         // Convert the string into the symbol positions. This is the input to the stops->grid approach (as opposed to the more flexible grid->stops)
         public List<int> GetReelPositions()
         {
-            string subStr = ResultString;
-            var array = subStr.Split(',');
+            var array = ResultString.Split(',');
             List<int> posList = new List<int>();
             for (int i = 0; i < array.Length; ++i)
             {
@@ -38,14 +37,13 @@ namespace Engine
 
         public List<int> GetExtraIntData()
         {
-            string subStr = ExtraData;
-            var array = subStr.Split('/');
+            var array = ExtraData.Split('/');
             // "2|5/free" yields [2, 5].
-            var array1 = array[0].Split('|');
+            var intParts = array[0].Split('|');
             List<int> posList = new List<int>();
-            for (int i = 0; i < array1.Length; ++i)
+            for (int i = 0; i < intParts.Length; ++i)
             {
-                posList.Add(Convert.ToInt32(array1[i]));
+                posList.Add(Convert.ToInt32(intParts[i]));
             }
 
             return posList;
@@ -53,8 +51,7 @@ namespace Engine
 
         public string GetExtraSecondaryData()
         {
-            string subStr = ExtraData;
-            var array = subStr.Split('/');
+            var array = ExtraData.Split('/');
             // Returns only the text between the first and second '/', or null when there is no
             // '/'.
             if (array.Length > 1)

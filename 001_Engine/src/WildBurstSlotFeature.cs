@@ -98,9 +98,9 @@ namespace Engine
                 }
 
                 // Add the point
-                var flippedPoint = new Point(position.X, position.Y);
+                var anchor = new Point(position.X, position.Y);
                 // Only the anchor is reported, not each cell.
-                DisplayMechanic.Points.Add(flippedPoint);
+                DisplayMechanic.Points.Add(anchor);
             }
         }
 
