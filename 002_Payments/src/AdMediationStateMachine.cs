@@ -123,8 +123,7 @@ public partial class AdState : BaseState
 	/// </summary>
 	public void UpdateThrottles(int index)
 	{
-		var group = "";
-		group = Placement.Group;
+		var group = Placement.Group;
 		var throttle = UserManager.Instance.User.LastBundleConfig.AdThrottles.Find(t => t.Name == group);
 		if (throttle == null)
 		{
@@ -288,22 +287,22 @@ public class GroupThrottleCheckAdState : AdState
 			group = Placement.Group;
 		}
 
-		var key = UserManager.Instance.User.LastBundleConfig.AdThrottles.Find(t => t.Name == group);
-		if (key == null)
+		var throttle = UserManager.Instance.User.LastBundleConfig.AdThrottles.Find(t => t.Name == group);
+		if (throttle == null)
 		{
-			key = UserManager.Instance.User.LastBundleConfig.AdThrottles.Find(t => t.Name == "default");
+			throttle = UserManager.Instance.User.LastBundleConfig.AdThrottles.Find(t => t.Name == "default");
 		}
 
 		// With no throttle entry at all, the group stays closed. With no stored date, the group
 		// was never stamped and is open. Example: ThrottleTime 30 and a last show 20 minutes ago
 		// means the group is closed.
-		if (key == null)
+		if (throttle == null)
 		{
 			groupOpen = false;
 		} 
-		else if (UserManager.Instance.User.Dates.ContainsKey(key.GetThrottleDateKey()))
+		else if (UserManager.Instance.User.Dates.ContainsKey(throttle.GetThrottleDateKey()))
 		{
-			if ((DateTime.UtcNow - UserManager.Instance.User.Dates[key.GetThrottleDateKey()]).TotalMinutes > key.ThrottleTime)
+			if ((DateTime.UtcNow - UserManager.Instance.User.Dates[throttle.GetThrottleDateKey()]).TotalMinutes > throttle.ThrottleTime)
 			{
 				groupOpen = true;
 			}
@@ -513,8 +512,8 @@ public class ShowAdMobAdState : ShowAdState
 	public override void EnterState()
 	{
 		base.EnterState();
-		((AdStatusListener)AdManager.Instance.AdmobListener).OnAdFilled += AdmobListener_OnAdFilled;
-		((AdStatusListener)AdManager.Instance.AdmobListener).OnAdFillFailed += AdmobListener_OnAdFillFailed;
+		AdManager.Instance.AdmobListener.OnAdFilled += AdmobListener_OnAdFilled;
+		AdManager.Instance.AdmobListener.OnAdFillFailed += AdmobListener_OnAdFillFailed;
 
 		AdManager.Instance.AdmobListener.Load();
 	}
@@ -535,8 +534,8 @@ public class ShowAdMobAdState : ShowAdState
 	
 	public override void ExitState()
 	{
-		((AdStatusListener)AdManager.Instance.AdmobListener).OnAdFilled -= AdmobListener_OnAdFilled;
-		((AdStatusListener)AdManager.Instance.AdmobListener).OnAdFillFailed -= AdmobListener_OnAdFillFailed;
+		AdManager.Instance.AdmobListener.OnAdFilled -= AdmobListener_OnAdFilled;
+		AdManager.Instance.AdmobListener.OnAdFillFailed -= AdmobListener_OnAdFillFailed;
 		base.ExitState();
 	}
 }

@@ -42,16 +42,16 @@ public class AppLovinStatusListener : AdStatusListener
     {
         Debug.Log("APP LOVIN EVENT: " + eventName);
 
-        const string inDisplayedRewarded = "DISPLAYEDINTER";
+        const string displayedInter = "DISPLAYEDINTER";
         const string loadFail = "LOADFAILED";
         const string loadedInter = "LOADEDINTER";
         const string loadedRewarded = "LOADEDREWARDED";
         const string hideRewarded = "HIDDENREWARDED";
-        const string rewrdedApproved = "REWARDAPPROVEDINFO";
+        const string rewardApproved = "REWARDAPPROVEDINFO";
         const string hideInter = "HIDDENINTER";
 
 
-        if (eventName.Contains(rewrdedApproved))
+        if (eventName.Contains(rewardApproved))
         {
             char[] pipDelimiter = {'|'};
             string[] splitString = eventName.Split(pipDelimiter);
@@ -69,7 +69,7 @@ public class AppLovinStatusListener : AdStatusListener
             RaiseOnPreloaded();
             RaiseAdFilled();
         }
-        else if (eventName.Equals(inDisplayedRewarded))
+        else if (eventName.Equals(displayedInter))
         {
             // A DISPLAYEDINTER event is also treated as a fill.
             RaiseAdFilled();
