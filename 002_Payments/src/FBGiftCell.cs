@@ -65,19 +65,19 @@ public class FBGiftCell : MonoBehaviour
                     imageRenderer.material.mainTexture = t;
 
                     // Now set the UV so the texture is stretched to cover the mask
-                    MeshFilter mone = Image.gameObject.GetComponent<MeshFilter>();
-                    if (mone == null)
+                    MeshFilter meshFilter = Image.gameObject.GetComponent<MeshFilter>();
+                    if (meshFilter == null)
                     {
                         return;
                     }
 
                     // Same full-range UV reset as the friend cell, again on the shared mesh.
-                    Vector2[] uvs = mone.sharedMesh.uv;
+                    Vector2[] uvs = meshFilter.sharedMesh.uv;
                     uvs[0] = new Vector2(0, 0);
                     uvs[1] = new Vector2(1, 0);
                     uvs[2] = new Vector2(0, 1);
                     uvs[3] = new Vector2(1, 1);
-                    mone.sharedMesh.uv = uvs;
+                    meshFilter.sharedMesh.uv = uvs;
                 }
             )
         );

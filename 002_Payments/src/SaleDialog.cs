@@ -200,11 +200,11 @@ public class SaleDialog : DialogView
         var UI= (UILogic) FindObjectOfType(typeof(UILogic));
         if (UI != null)
         {
-            var exectuor = UI.DialogManager.CreateDialog<Assets.Payments.PurchaseExecutor>("PurchaseExecutor");
+            var executor = UI.DialogManager.CreateDialog<Assets.Payments.PurchaseExecutor>("PurchaseExecutor");
             // The GameObject is captured so the success callback can check whether the dialog was
             // destroyed before hiding it.
             var capturedGO = this.gameObject;
-            exectuor.OnSuccess += () =>
+            executor.OnSuccess += () =>
             {
                 if (capturedGO != null)
                 {
@@ -219,10 +219,10 @@ public class SaleDialog : DialogView
 
             // Closing the purchase flow, after success or not, also closes this dialog and raises
             // OnClosed.
-            exectuor.OnClose += this.Close;
-            exectuor.Init(package, "saleDialog", saleName);
+            executor.OnClose += this.Close;
+            executor.Init(package, "saleDialog", saleName);
 
-            UI.DialogManager.Queue(exectuor, true);
+            UI.DialogManager.Queue(executor, true);
         }
     }
 

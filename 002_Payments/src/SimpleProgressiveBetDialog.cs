@@ -56,12 +56,12 @@ public class SimpleProgressiveBetDialog : DialogView
         m_machineUI.ShowRedProgressiveToaster(m_qualifyingBetAmount);
     }
 
-    private void HandleBetPress(double num)
+    private void HandleBetPress(double betAmount)
     {
         // The bet is set on both the user and the machine UI before the progressive display
         // refreshes.
-        UserManager.Instance.SetBet(num);
-        m_machineUI.Bet = num;
+        UserManager.Instance.SetBet(betAmount);
+        m_machineUI.Bet = betAmount;
         m_machineUI.ModifyProgressiveUI(true);
         Close();
     }

@@ -10,7 +10,7 @@ public class SpecialDealDialog : SpecialOfferDialog
     /// <summary>
     /// If an image URL is set but fails to load, no dialog is created or queued.
     /// </summary>
-    public static new IEnumerator LoadSpecialDealDialog(SpecialOffer offer, System.Action onPurchaseComplete, bool CountdownTimer)
+    public static new IEnumerator LoadSpecialDealDialog(SpecialOffer offer, System.Action onPurchaseComplete, bool showCountdown)
     {
         var UI = FindObjectOfType<UILogic>();
         SpecialDealDialog specialDealInstance = null;
@@ -22,13 +22,13 @@ public class SpecialDealDialog : SpecialOfferDialog
             if (string.IsNullOrEmpty(www.error) && www.texture != null)
             {
                 specialDealInstance = UI.DialogManager.CreateDialog<SpecialDealDialog>(offer.PrefabName);
-                specialDealInstance.Initialize(offer, onPurchaseComplete, www.texture, CountdownTimer);
+                specialDealInstance.Initialize(offer, onPurchaseComplete, www.texture, showCountdown);
             }
         }
         else
         {
             specialDealInstance = UI.DialogManager.CreateDialog<SpecialDealDialog>(offer.PrefabName);
-            specialDealInstance.Initialize(offer, onPurchaseComplete, null, CountdownTimer);
+            specialDealInstance.Initialize(offer, onPurchaseComplete, null, showCountdown);
         }
 
         if (specialDealInstance != null)

@@ -174,9 +174,9 @@ public class SpecialOfferDialog : DialogView
 		var UI = (UILogic)FindObjectOfType(typeof(UILogic));
         if (UI != null)
         {
-			var exectuor = UI.DialogManager.CreateDialog<PurchaseExecutor>("PurchaseExecutor");
+			var executor = UI.DialogManager.CreateDialog<PurchaseExecutor>("PurchaseExecutor");
 			var capturedGO = this.gameObject;
-			exectuor.OnSuccess += () =>
+			executor.OnSuccess += () =>
 			{
 				if (capturedGO != null)
 				{
@@ -188,11 +188,11 @@ public class SpecialOfferDialog : DialogView
                 }
 			};
 
-            exectuor.OnClose += this.Close;
+            executor.OnClose += this.Close;
             // The package name is passed where SaleDialog passes the sale key.
-            exectuor.Init(Package, "SpecialOffer", Package.Name);
+            executor.Init(Package, "SpecialOffer", Package.Name);
 
-			UI.DialogManager.Queue(exectuor, true);
+			UI.DialogManager.Queue(executor, true);
 		}
 
 		StatsManager.Instance.LogEvent("offerDialogClick", new Dictionary<string, object> { { "offerName", CurrentOffer.Key } }, false);

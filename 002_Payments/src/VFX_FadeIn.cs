@@ -173,19 +173,19 @@ public class VFX_FadeIn : MonoBehaviour
 	}
 	
 	// get the object path for an object to see how it relates to its parents
-	string GetObjectPath(string strng, GameObject obj)
+	string GetObjectPath(string path, GameObject obj)
 	{
 		// Each step prepends the current name and walks up to the root, e.g. Label under Panel
 		// under Root gives " /Root /Panel /Label".
-		string newStrng = " /" + obj.transform.name + strng;
+		string newPath = " /" + obj.transform.name + path;
 		if (obj.transform.parent != null)
 		{
 			// check parent for its parent and so on
-			return GetObjectPath(newStrng, obj.transform.parent.gameObject);
+			return GetObjectPath(newPath, obj.transform.parent.gameObject);
 		}
 		else
 		{
-			return newStrng;
+			return newPath;
 		}
 	}
 }

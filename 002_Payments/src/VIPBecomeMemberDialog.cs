@@ -77,7 +77,7 @@ public class VIPBecomeMemberDialog : DialogView
 			VIPConfig c = PlatformConstants.GetConfig<VIPConfig>();
 			// Tiers is indexed by the current tier plus one, which is the tier this purchase leads
 			// to.
-			VIPTier nextTier = c.Tiers[(int)VIPUserEx.CalculateVIPTier(UserManager.Instance.User) + 1];
+			VIPTier nextTier = c.Tiers[VIPUserEx.CalculateVIPTier(UserManager.Instance.User) + 1];
 
 			if (DailyBonus != null)
 			{

@@ -85,7 +85,7 @@ public class VIPEducationDialog : DialogView
 			VIPConfig c = PlatformConstants.GetConfig<VIPConfig>();
 			// Tiers is indexed by the current tier plus one, so every label describes the tier the
 			// purchase leads to.
-			VIPTier nextTier = c.Tiers[(int)VIPUserEx.CalculateVIPTier(UserManager.Instance.User) + 1];
+			VIPTier nextTier = c.Tiers[VIPUserEx.CalculateVIPTier(UserManager.Instance.User) + 1];
 
 			if (DailyBonus != null)
 			{
