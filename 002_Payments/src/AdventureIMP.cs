@@ -61,7 +61,7 @@ public class AdventureIMP : InMachineProgressMeter {
     public override void    Reset() {
         // Return time scales with the distance, e.g. 4 steps at 0.5 s takes 2 s; it is read before
         // m_count is zeroed, which would make it 0.
-        HOTween.To(Indicator.transform, StepAnimationTime * (float)m_count, "localPosition", StartPoisition);
+        HOTween.To(Indicator.transform, StepAnimationTime * m_count, "localPosition", StartPoisition);
         m_count = 0;
     }
 

@@ -173,7 +173,7 @@ public class BGManager : MonoBehaviour {
             //they are dif, resize.
             curRatio = ratio;
             //now do the resize logic.
-            float baseRatio = (float)(1024f / 768f);
+            float baseRatio = 1024f / 768f;
             //calculate the new scale with the values given at start.
             Vector3 newScale = new Vector3(startingScale.x * ratio / baseRatio, startingScale.y * ratio / baseRatio, startingScale.z);
             //assign the new scale to the sprite.

@@ -148,9 +148,7 @@ public class LobbyCarousel : MonoBehaviour
                 continue;
             }
 
-            GameObject prefab = null;
-           
-            prefab = Resources.Load<GameObject>("CarouselPrefabs/" + item.CarouselPrefab);
+            GameObject prefab = Resources.Load<GameObject>("CarouselPrefabs/" + item.CarouselPrefab);
 
             if (prefab == null) {
                 Debug.LogWarning("Unable to find carousel prefab " + item.CarouselPrefab);

@@ -61,7 +61,7 @@ public class LobbyLoader
 			yield break;
 		}
 		s_cached.Add(url);
-		// The stand-in engine has no asset bundles: a bundle's main asset is the prefab registered
+		// This engine has no asset bundles: a bundle's main asset is the prefab registered
 		// under the bundle's file name, without its extension.
 		string name = System.IO.Path.GetFileName(m_config.Filename);
 		if (name.EndsWith(BundleExtension))

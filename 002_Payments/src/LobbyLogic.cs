@@ -114,7 +114,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 
 		// Requests the player only when it is neither ready nor already initialising, so repeated
 		// lobby loads don't start a second request.
-		if(!PersistedLogicManager.Instance.TournamentManager.Ready && !PersistedLogicManager.Instance.TournamentManager.InializingUser)
+		if(!PersistedLogicManager.Instance.TournamentManager.Ready && !PersistedLogicManager.Instance.TournamentManager.InitializingUser)
 		{
 			PersistedLogicManager.Instance.TournamentManager.GetPlayer();
 		}
@@ -568,7 +568,7 @@ public class LobbyLogic : LobbyBaseBehaviour
 		UserManager.Instance.User.CurrentLobby = lobbyIndex;
 
 		// Now do the actual loading of the level
-		AsyncOperation operation = Application.LoadLevelAsync("Lobby1");
+		Application.LoadLevelAsync("Lobby1");
 	}
 	
 	private void ShowLoadingBar(bool isLoadingNextLobby)

@@ -14,7 +14,7 @@ public class TournamentManager
 	private DateTime m_tournamentEnd = DateTime.MinValue;
 
 	public bool Ready { get; private set; }
-	public bool InializingUser { get; private set; }
+	public bool InitializingUser { get; private set; }
 
 	public bool IsTournamentRunning()
 	{
@@ -23,7 +23,7 @@ public class TournamentManager
 
 	public void GetPlayer()
 	{
-		InializingUser = true;
+		InitializingUser = true;
 		UnityRunner.Instance.StartCoroutine(RequestPlayer());
 	}
 
@@ -36,7 +36,7 @@ public class TournamentManager
 		var request = new WWW(ServerUrl + "player");
 		yield return request;
 
-		InializingUser = false;
+		InitializingUser = false;
 		if (!string.IsNullOrEmpty(request.error))
 		{
 			Debug.Log("Tournament player request failed: " + request.error);

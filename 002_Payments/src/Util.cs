@@ -57,8 +57,7 @@ public static class Util
 
 	/// <summary>
 	/// The platform whose ad placements and store apply: the web build in a WebGL player, else
-	/// the Android build, whose SDKs (Google billing, AdMob, Chartboost, AppLovin) the stand-ins
-	/// provide.
+	/// the Android build, with its SDKs (Google billing, AdMob, Chartboost, AppLovin).
 	/// </summary>
 	public static Platform GetPromoPlatform()
 	{
