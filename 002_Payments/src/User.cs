@@ -7,7 +7,7 @@ namespace Engine
 {
 	/// <summary>
 	/// The game's half of the user: settings, dates, the piggy bank and purchase records. The
-	/// engine's half is in 001_Engine.
+	/// engine's half is in Engine/User.cs.
 	/// </summary>
 	public partial class User
 	{
